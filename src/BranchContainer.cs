@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BranchContainer : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject branchDialogItemPrefab;
+    
+    [SerializeField]
+    private GameObject branchDialogContainer;
+    
+    [SerializeField]
+    private List<BranchUIItem> pool;
+
+    /// <summary>
+    /// Receives the chosen branch's stage index, preprocessing enum and fail stage index.
+    /// </summary>
+    public delegate void Func(int q, DialogPreProcessingEnum dialogPreProcessingEnum, int failIndex);
+
+    public void SetupOptions(DialogBranch[] dialogBranches, Func f)
+    {
+        BranchUIItem f1 = null;
+        int poolCount = 0;
+
+        if (pool == null)
+        {
+            pool = new List<BranchUIItem>();
+        }
+
+        foreach (DialogBranch dialogBranch in dialogBranches)
+        {
+            BranchUIItem branchUIItem;
+
+            // Reuses pooled items by position and instantiates only when the pool runs short.
+            if(pool.Count > poolCount)
+            {
+                branchUIItem = pool[poolCount];
+            } else
+            {
+                GameObject instance = Instantiate(branchDialogItemPrefab);
+                // worldPositionStays false keeps the prefab's local layout under the container.
+                instance.transform.SetParent(branchDialogContainer.transform, false);
+                branchUIItem = instance.GetComponentInChildren<BranchUIItem>();
+            }
+            
+            // foreach gives each iteration its own dialogBranch, so every button reports its own
+            // branch.
+            branchUIItem.SetupBranch(dialogBranch, () => { f?.Invoke(dialogBranch.dialogStageIndex, dialogBranch.dialogPreProcessingEnum, dialogBranch.dialogStageFailIndex); });
+
+            if (f1 == null)
+            {
+                f1 = branchUIItem;
+            }
+            
+            pool.Add(branchUIItem);
+            poolCount++;
+        }
+        
+        // Selects the first option so keyboard or gamepad navigation starts on it.
+        f1.SetSelected();
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DestroyOnLoad : MonoBehaviour
+{
+    private void Start()
+    {
+        GameEvents.Cur.onTryToLoadScene += (loadSaveData, sceneEnum) =>
+        {
+            Destroy(this);
+        };
+    }
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class FloatCameraModelController : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject floatCamModel;
+
+    [SerializeField]
+    private FollowTarget fishingFloatModelFollowTarget;
+
+    [SerializeField]
+    private Transform floatCamera;
+
+    private PlayerController playerController;
+    
+    private void Start()
+    {
+        playerController = GameObject.FindObjectOfType<PlayerController>();
+        
+         GameEvents.Cur.onFishingStateChanged += (FishingState newState, FishProperties p) =>
+         {
+             switch (newState)
+             {
+                 case FishingState.Idle:
+                     // On Idle, the float model goes back to 5 units above the player and is
+                     // hidden after 0.2 s.
+                     fishingFloatModelFollowTarget.SetTarget(playerController.PlayerModel.transform);
+                     fishingFloatModelFollowTarget.SetOffset(Vector3.up * 5f);
+                     // This Invoke is never cancelled, so a Throw within 0.2 s is still followed
+                     // by the hide.
+                     Invoke(nameof(DisableObject), .2f);
+                     break;
+                 case FishingState.Throw:
+                     // On Throw, the model is shown and follows floatCamera with no offset. Other
+                     // states change nothing.
+                     floatCamModel.SetActive(true);
+                     fishingFloatModelFollowTarget.SetOffset(Vector3.zero);
+                     fishingFloatModelFollowTarget.SetTarget(floatCamera.transform);
+                     break;
+             }
+         };
+    }
+
+    private void DisableObject()
+    {
+        floatCamModel.SetActive(false);
+    }
+}
