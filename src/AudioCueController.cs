@@ -32,7 +32,7 @@ public class AudioCueController : MonoBehaviour
                 options.blendOutTime = 2f;
 
                 manager.PlaySong(options);
-                SetupStages(fishProperties.catchingStages);
+                SetupStages(fishProperties.catchingStages_1.Length);
             }
         };
 
@@ -63,7 +63,7 @@ public class AudioCueController : MonoBehaviour
         GameEvents.Cur.onFishControlled += (bool isLastStage, int stage) =>
         {
             // stage indexes the table built at Baiting, so it must be below that fish's
-            // catchingStages.
+            // catchingStages_1 length.
             baseAudioSource.pitch = audioSourcePitches[stage];
             baseAudioSource.clip = fishingSuccessAudioClip;
             Debug.Log(audioSourcePitches[stage]);

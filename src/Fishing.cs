@@ -302,7 +302,7 @@ public class Fishing : MonoBehaviour
         }
 
         // CanPull needs an exact 1, so this relies on HandleBuildUpLinear clamping at 1.
-        MathUtils.HandleBuildUpLinear(fishProperties.catchingStages[curCatchingStage].speed, increase, ref catchBuildUp);
+        MathUtils.HandleBuildUpLinear(fishProperties.catchingStages_1[curCatchingStage].speed, increase, ref catchBuildUp);
 
         if (catchBuildUp == 1f) {
             ChangeCatchingState(CatchingStateEnum.CanPull);
@@ -360,15 +360,15 @@ public class Fishing : MonoBehaviour
             return;
         }
 
-        MathUtils.HandleBuildUpCircular(fishProperties.catchingStages[curCatchingStage].speed, ref catchRythmDirection, ref catchRythmBuildUp);
+        MathUtils.HandleBuildUpCircular(fishProperties.catchingStages_1[curCatchingStage].speed, ref catchRythmDirection, ref catchRythmBuildUp);
         // The rhythm meter only counts while pulling is possible; otherwise it and the UI meter
         // are held at 0.
         if (catchingState != CatchingStateEnum.CanPull) {
             catchRythmBuildUp = 0f;
             catchRythmUIBuildUp = 0f;
-            MathUtils.HandleBuildUpLinear(fishProperties.catchingStages[curCatchingStage].speed, -1, ref catchRythmUIBuildUp);
+            MathUtils.HandleBuildUpLinear(fishProperties.catchingStages_1[curCatchingStage].speed, -1, ref catchRythmUIBuildUp);
         } else {
-            MathUtils.HandleBuildUpLinear(fishProperties.catchingStages[curCatchingStage].speed, 1, ref catchRythmUIBuildUp);
+            MathUtils.HandleBuildUpLinear(fishProperties.catchingStages_1[curCatchingStage].speed, 1, ref catchRythmUIBuildUp);
             if (IsNewInteractInput()) {
                 TryToControlFish(playerController.ModelInputDirection);
                 catchRythmBuildUp = 0f;
@@ -406,7 +406,7 @@ public class Fishing : MonoBehaviour
     private void PullFish(Vector3 direction)
     {
         // The last stage lands the fish; earlier ones move on a stage and empty the catch meter.
-        bool control = curCatchingStage < fishProperties.catchingStages.Length - 1;
+        bool control = curCatchingStage < fishProperties.catchingStages_1.Length - 1;
 
         fishMovement.FishControlled(direction * pullSpeed, control);
 
@@ -474,7 +474,7 @@ public class Fishing : MonoBehaviour
     {
         // Precision is the allowed distance of the rhythm from its peak of 1; with precision 0.2 a
         // value above 0.8 passes.
-        return Mathf.Abs(catchRythmBuildUp - 1f) < fishProperties.catchingStages[curCatchingStage].precision;
+        return Mathf.Abs(catchRythmBuildUp - 1f) < fishProperties.catchingStages_1[curCatchingStage].precision;
     }
 
     private bool IsNewFireInput()

@@ -6,5 +6,5 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "Data", menuName = "ScriptableObjects/MissionReward", order = 5)]
 public class MissionRewardProperties : ScriptableObject
 {
-    [SerializeField] public MissionRewardType type;
+    [SerializeField] public MissionRewardEnum type;
 }

@@ -1,0 +1,5 @@
+public enum CatchingStateEnum
+{
+    Struggling,
+    CanPull
+}

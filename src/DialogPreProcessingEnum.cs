@@ -1,0 +1,5 @@
+public enum DialogPreProcessingEnum
+{
+    NONE,
+    SHOP_SELL
+}

@@ -1,0 +1,9 @@
+public enum DialogStageType
+{
+    Normal,
+    Repeat,
+    MissionStart,
+    MissionEnd,
+    Branch,
+    BranchItem
+}

@@ -1,0 +1,7 @@
+public enum DialogType
+{
+    Confirm,
+    YesNo,
+    Informative,
+    Branch
+}

@@ -1,0 +1,13 @@
+public enum FishingState
+{
+    Idle,
+    ChargingThrow,
+    Throw,
+    ThrowReady,
+    Baiting,
+    Fishing,
+    Catchable,
+    Catching,
+    FinishAnimation,
+    Finish
+}

@@ -1,0 +1,5 @@
+public enum HUDStateEnum
+{
+    HIDDEN,
+    VISIBLE
+}

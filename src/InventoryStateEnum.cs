@@ -1,0 +1,6 @@
+public enum InventoryStateEnum
+{
+    Check,
+    Sell,
+    Buy
+}

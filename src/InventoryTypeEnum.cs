@@ -1,0 +1,5 @@
+public enum InventoryTypeEnum
+{
+    Fish,
+    Bait
+}

@@ -1,0 +1,7 @@
+public enum MissionState
+{
+    Inactive,
+    Active,
+    CanBeCompleted,
+    Completed
+}

@@ -1,0 +1,11 @@
+public enum PlayerState
+{
+    Walking,
+    Talking,
+    Fishing,
+    ChargingThrow,
+    CheckingInventory,
+    Paused,
+    Tutorial,
+    FishReaction
+}

@@ -1,0 +1,8 @@
+public enum PlayerStateAnimation
+{
+    Idle,
+    Walking,
+    ChargingThrow,
+    Throwing,
+    FishingIdle
+}

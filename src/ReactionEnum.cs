@@ -1,0 +1,5 @@
+public enum ReactionEnum
+{
+    Neutral,
+    Happy
+}

@@ -1,0 +1,6 @@
+public enum StoreStateEnum
+{
+    IDLE,
+    SELECTING_ITENS,
+    WAITING_CONFIRM
+}

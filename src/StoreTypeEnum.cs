@@ -1,0 +1,5 @@
+public enum StoreTypeEnum
+{
+    Sell,
+    Buy
+}

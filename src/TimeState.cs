@@ -1,0 +1,5 @@
+public enum TimeState
+{
+    DAY,
+    NIGHT
+}

@@ -1,0 +1,6 @@
+public enum TournamentStateEnum
+{
+    IDLE,
+    ONGOING,
+    ENDING
+}
