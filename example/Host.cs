@@ -128,7 +128,7 @@ namespace Example
                 switch (selectable)
                 {
                     case Button button:
-                        string label = go.GetComponentInChildren<TMP_Text>()?.text ?? "";
+                        string label = string.Join(" | ", go.GetComponentsInChildren<TMP_Text>().Select(t => t.text).Where(t => t != ""));
                         output.WriteLine($"button {go.name} \"{label}\"{(button.interactable ? "" : " (not interactable)")}{(go == selected ? " [selected]" : "")}");
                         continue;
                     case Slider slider:
@@ -140,12 +140,19 @@ namespace Example
                         continue;
                 }
                 var text = go.GetComponent<TMP_Text>();
-                if (text != null && text.enabled && go.transform.parent?.GetComponent<Button>() == null)
+                if (text != null && text.enabled && !InsideButton(go))
                     output.WriteLine($"text {go.name}: {text.text}");
                 var image = go.GetComponent<Image>();
                 if (image != null && image.enabled && image.sprite != null)
                     output.WriteLine($"image {go.name}: {image.sprite.name}");
             }
+        }
+
+        static bool InsideButton(GameObject go)
+        {
+            for (Transform t = go.transform.parent; t != null; t = t.parent)
+                if (t.GetComponent<Button>() != null) return true;
+            return false;
         }
 
         void Show(string reference)

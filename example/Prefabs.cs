@@ -70,7 +70,7 @@ namespace Example
         {
             GameObject option = UI("BranchOption", root);
             var button = Button("Option", option.transform, "");
-            option.AddComponent<BranchUIItem>().Set("text", button.GetComponentInChildren<TextMeshProUGUI>()).Set("button", button);
+            option.AddComponent<BranchUIItem>().Set("text", button.GetComponentInChildren<TextMeshProUGUI>(true)).Set("button", button);
             return option;
         }
 

@@ -187,13 +187,13 @@ namespace UnityEngine.InputSystem
                 if (pressed && !actuated)
                 {
                     actuated = true;
-                    started?.Invoke(new CallbackContext(this));
-                    performed?.Invoke(new CallbackContext(this));
+                    Raise(started);
+                    Raise(performed);
                 }
                 else if (!pressed && actuated)
                 {
                     actuated = false;
-                    canceled?.Invoke(new CallbackContext(this));
+                    Raise(canceled);
                 }
                 return;
             }
@@ -201,14 +201,31 @@ namespace UnityEngine.InputSystem
             value = next;
             if (next != Vector2.zero)
             {
-                if (!actuated) started?.Invoke(new CallbackContext(this));
+                if (!actuated) Raise(started);
                 actuated = true;
-                performed?.Invoke(new CallbackContext(this));
+                Raise(performed);
             }
             else if (actuated)
             {
                 actuated = false;
-                canceled?.Invoke(new CallbackContext(this));
+                Raise(canceled);
+            }
+        }
+
+        /// <summary>Each callback runs on its own; a throw is logged and the others still run, as the input system does.</summary>
+        void Raise(Action<CallbackContext> callbacks)
+        {
+            if (callbacks == null) return;
+            foreach (Action<CallbackContext> callback in callbacks.GetInvocationList())
+            {
+                try
+                {
+                    callback(new CallbackContext(this));
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine($"Exception in {name} callback: {e}");
+                }
             }
         }
 

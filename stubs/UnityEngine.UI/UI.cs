@@ -99,8 +99,15 @@ namespace UnityEngine.UI
         {
             var selectable = target.GetComponents<Selectable>().FirstOrDefault(s => s.enabled && s.interactable);
             if (selectable == null || !target.activeInHierarchy) return false;
-            selectable.Select();
-            selectable.Click();
+            try
+            {
+                selectable.Select();
+                selectable.Click();
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine($"Exception in the click on {target.name}: {e}");
+            }
             return true;
         }
     }
