@@ -24,6 +24,7 @@ namespace Example
             goldenCarp = Fish(3, "Golden Carp", "A rare shining carp", RarityEnum.rare, 50, 20, 50, prefabs.carpModel, 3);
 
             worm = Bait(10, "Worm", "A wriggly worm that common fish like", 5, 20, 5, prefabs.wormModel);
+            worm.infinite = true;
             shrimp = Bait(11, "Shrimp", "A shrimp that draws rare fish", 20, 50, 10, prefabs.shrimpModel);
 
             money = ScriptableObject.CreateInstance<MissionRewardProperties>();

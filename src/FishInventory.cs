@@ -213,9 +213,8 @@ public class FishInventory : MonoBehaviour
         Debug.Log("-----------InventoryLoaded------------");
         foreach (var fish in data.fishItens)
         {
-            // Passes 0 as loadedId, so every loaded fish gets a fresh sequential id instead of its
-            // saved one.
-            AddFish(FishPool.cur.FindFishById(fish.Value.propId), fish.Value.size, 0, fish.Value.isFromTournament);
+            // Passes the saved id as loadedId, so each fish keeps the id the saved missions refer to.
+            AddFish(FishPool.cur.FindFishById(fish.Value.propId), fish.Value.size, fish.Key, fish.Value.isFromTournament);
         }
     }
 
@@ -260,8 +259,7 @@ public class FishInventory : MonoBehaviour
         // not.
         if (fishItens.Count > 0) id = ++lastId;
 
-        // The isFromTournament argument is not passed on to the item.
-        FishInventoryItem fishInventoryItem = new FishInventoryItem(fishProp, id, fishProp.CurSize);
+        FishInventoryItem fishInventoryItem = new FishInventoryItem(fishProp, id, fishProp.CurSize, isFromTournament);
         fishItens.Add(id, fishInventoryItem);
 
         this.lastId = id;

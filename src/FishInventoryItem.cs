@@ -12,6 +12,7 @@ public class FishInventoryItem : InventoryItem
     public FishInventoryItem(FishProperties prop, int inventoryId, float curSize, bool isFromTournament = false) : base(prop, inventoryId)
     {
         this.curSize = curSize;
+        this.isFromTournament = isFromTournament;
         GetValue = () => { return this.curSize; };
         // Writes the size into the shared property object, so every item using that object sees
         // the last size set.

@@ -1,0 +1,50 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class SaveTests
+    {
+        static FishInventory Inventory => GameWorld.Get<FishInventory>("GameSystems");
+        static MissionController Missions => GameWorld.Get<MissionController>("GameSystems");
+
+        [Fact]
+        public void ContinueRestoresTheSavedGameAndTheMissionCanStillBeCompleted()
+        {
+            using var first = new GameWorld().NewGame();
+            first.WalkTo(0, 2);
+            while (Inventory.FishItens.Values.All(f => f.prop.propName == "Trout")) first.CatchFish();
+            first.WalkTo(8, -2).Press("<Gamepad>/buttonSouth").ConfirmDialog().ConfirmDialog()
+                .Press("<Gamepad>/buttonSouth").ConfirmDialog().ConfirmDialog();
+            first.WalkTo(0, 1).WalkTo(0, 2);
+            while (Missions.ActiveMissions[0].MissionState != MissionState.CanBeCompleted) first.CatchFish();
+            int missionFish = Missions.ActiveMissions[0].InventoryIds.Single();
+
+            // Sell the first fish that is not a trout, so the saved ids have a hole before the mission's fish.
+            int slot = Inventory.FishItens.Values.ToList().FindIndex(f => f.prop.propName != "Trout") + 1;
+            first.WalkTo(-8, -2).Press("<Gamepad>/buttonSouth").SkipTyping().Do("click Option#1", "wait 0.1").ConfirmDialog()
+                .Do($"click InventorySlot(Clone)#{slot}", "click ConfirmStoreButton").SkipTyping().Do("click YesButton", "wait 0.1");
+            var saved = Inventory.FishItens.ToDictionary(kv => kv.Key, kv => ((FishInventoryItem)kv.Value).curSize);
+            Vector3 position = GameWorld.Object("Model").transform.position;
+            first.Press("<Keyboard>/escape").Do("click SaveButton", "wait 0.1");
+            Assert.True(File.Exists(Path.Combine(first.DataPath, "player.save")), first.Screen());
+
+            using var second = new GameWorld(first.DataPath);
+            Assert.DoesNotContain("(not interactable)", second.Screen());
+            second.Do("click ContinueButton", "wait 2");
+
+            Assert.Equal(position, GameWorld.Object("Model").transform.position);
+            Assert.Equal(saved, Inventory.FishItens.ToDictionary(kv => kv.Key, kv => ((FishInventoryItem)kv.Value).curSize));
+            Assert.Equal(1, GameWorld.Get<DialogCharacter>("MissionGiver").CurDialogStage);
+            Assert.Equal(MissionState.CanBeCompleted, Missions.ActiveMissions.Single().MissionState);
+            Assert.Equal(missionFish, Missions.ActiveMissions[0].InventoryIds.Single());
+
+            second.WalkTo(8, -2).Press("<Gamepad>/buttonSouth").ConfirmDialog().ConfirmDialog();
+            Assert.Equal(MissionState.Completed, Missions.ActiveMissions[0].MissionState);
+            Assert.False(Inventory.FishItens.ContainsKey(missionFish));
+            Assert.Contains("text Money: 50", second.Screen());
+        }
+    }
+}
