@@ -16,6 +16,7 @@ namespace Example
         {
             GameObject managers = Obj("Managers");
             managers.AddComponent<DontDestroyOnLoad>();
+            managers.AddComponent<DestroyOnLoad>();
             managers.AddComponent<GameEvents>();
             GameObject loadingCanvas = UI("LoadingCanvas", managers.transform, null, false);
             Text("LoadingText", loadingCanvas.transform, "Loading...");
@@ -33,7 +34,6 @@ namespace Example
             module.move = InputActionReference.Create(navigate);
 
             GameObject menu = UI("MainMenu");
-            menu.AddComponent<DestroyOnLoad>();
             Text("Title", menu.transform, "Fishing Game");
             var controller = menu.AddComponent<MainMenuController>();
             var continueButton = Button("ContinueButton", menu.transform, "Continue", controller.LoadGame);

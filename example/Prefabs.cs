@@ -32,7 +32,7 @@ namespace Example
         static GameObject FishModel(string name, Transform root)
         {
             GameObject fish = Obj(name + "Model", root);
-            GameObject model = Obj("Model", fish.transform);
+            GameObject model = Obj("Mesh", fish.transform);
             Transform front = Obj("Front", model.transform, new Vector3(0, 0, 0.3f)).transform;
             Transform back = Obj("Back", model.transform, new Vector3(0, 0, -0.3f)).transform;
             var collider = fish.AddComponent<BoxCollider>();

@@ -27,7 +27,7 @@ namespace Tests
             first.WalkTo(-8, -2).Press("<Gamepad>/buttonSouth").SkipTyping().Do("click Option#1", "wait 0.1").ConfirmDialog()
                 .Do($"click InventorySlot(Clone)#{slot}", "click ConfirmStoreButton").SkipTyping().Do("click YesButton", "wait 0.1");
             var saved = Inventory.FishItens.ToDictionary(kv => kv.Key, kv => ((FishInventoryItem)kv.Value).curSize);
-            Vector3 position = GameWorld.Object("Model").transform.position;
+            Vector3 position = GameWorld.Get<PlayerController>("Player").PlayerModel.position;
             first.Press("<Keyboard>/escape").Do("click SaveButton", "wait 0.1");
             Assert.True(File.Exists(Path.Combine(first.DataPath, "player.save")), first.Screen());
 
@@ -35,7 +35,7 @@ namespace Tests
             Assert.DoesNotContain("(not interactable)", second.Screen());
             second.Do("click ContinueButton", "wait 2");
 
-            Assert.Equal(position, GameWorld.Object("Model").transform.position);
+            Assert.Equal(position, GameWorld.Get<PlayerController>("Player").PlayerModel.position);
             Assert.Equal(saved, Inventory.FishItens.ToDictionary(kv => kv.Key, kv => ((FishInventoryItem)kv.Value).curSize));
             Assert.Equal(1, GameWorld.Get<DialogCharacter>("MissionGiver").CurDialogStage);
             Assert.Equal(MissionState.CanBeCompleted, Missions.ActiveMissions.Single().MissionState);
