@@ -416,15 +416,14 @@ namespace Example
             {
                 GameObject wall = Obj(name, ocean.transform, position);
                 wall.layer = WallLayer;
-                var box = wall.AddComponent<BoxCollider>();
-                box.size = size;
-                box.isTrigger = true;
+                wall.AddComponent<BoxCollider>().size = size;
             }
             for (int i = 0; i < 3; i++)
             {
                 GameObject swimmer = Obj("PondFish" + (i + 1), null, new Vector3(-5 + 5 * i, -1, 12 + i));
                 var body = swimmer.AddComponent<Rigidbody>();
                 body.useGravity = false;
+                swimmer.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
                 swimmer.AddComponent<FishSwimMovement>()
                     .Set("speed", 60f).Set("directionChangeRate", 4f).Set("rotationSpeed", 0.5f).Set("rotationRange", 360f).Set("wallLayerMask", Mask(WallLayer));
             }

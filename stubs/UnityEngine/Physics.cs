@@ -285,12 +285,32 @@ namespace UnityEngine
 
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) => AddForce(force, mode);
 
+        /// <summary>Gravity, drag, then the move; a solid collider of its own stops it on solid colliders, axis by axis.</summary>
         internal void Integrate(float dt)
         {
             if (isKinematic) return;
             if (useGravity) velocity += Physics.gravity * dt;
             velocity *= 1f / (1f + drag * dt);
-            transform.position += velocity * dt;
+            Collider own = gameObject.GetComponents<Collider>().FirstOrDefault(c => c.enabled && !c.isTrigger);
+            if (own == null)
+            {
+                transform.position += velocity * dt;
+                return;
+            }
+            var solids = Physics.Colliders().Where(c => !c.isTrigger && c.Body != this).ToList();
+            for (int axis = 0; axis < 3; axis++)
+            {
+                Vector3 p = transform.position;
+                p[axis] += velocity[axis] * dt;
+                transform.position = p;
+                Bounds mine = own.Bounds();
+                if (solids.Any(s => mine.Overlaps(s.Bounds(), 1e-4f)))
+                {
+                    p[axis] -= velocity[axis] * dt;
+                    transform.position = p;
+                    velocity[axis] = 0;
+                }
+            }
         }
     }
 
