@@ -98,7 +98,7 @@ namespace UnityEngine.InputSystem
 
         internal static Vector2 Read(string path)
         {
-            if (path.EndsWith("/x") || path.EndsWith("/y"))
+            if (path.Count(c => c == '/') > 1 && (path.EndsWith("/x") || path.EndsWith("/y")))
             {
                 Vector2 parent = Read(path.Substring(0, path.Length - 2));
                 return new Vector2(path.EndsWith("/x") ? parent.x : parent.y, 0);
