@@ -39,6 +39,7 @@ namespace Example
         {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || words[0].StartsWith("#")) return true;
+            string name = string.Join(" ", words.Skip(1));
             try
             {
                 switch (words[0])
@@ -53,22 +54,23 @@ namespace Example
                         InputSystem.SetControl(words[1], Vector2.zero);
                         break;
                     case "click":
-                        Click(words[1]);
+                        Click(name);
                         break;
                     case "select":
-                        Selectable selectable = FindSelectable(words[1]);
+                        Selectable selectable = FindSelectable(name);
                         if (selectable != null) selectable.Select();
                         break;
                     case "send":
-                        GameObject target = Find(words[1], true);
-                        if (target == null) output.WriteLine($"no active object named {words[1]}");
-                        else target.SendMessage(words[2]);
+                        string objectName = string.Join(" ", words.Skip(1).Take(words.Length - 2));
+                        GameObject target = Find(objectName, true);
+                        if (target == null) output.WriteLine($"no active object named {objectName}");
+                        else target.SendMessage(words[words.Length - 1]);
                         break;
                     case "screen":
                         Screen();
                         break;
                     case "show":
-                        Show(words[1]);
+                        Show(name);
                         break;
                     case "quit":
                         return false;

@@ -25,7 +25,13 @@ namespace Tests
             world.WalkTo(0, 1).WalkTo(0, 2).CatchFish();
             Assert.True(GameWorld.Get<FishInventory>("GameSystems").FishItens.Values.Single().isFromTournament);
 
-            Assert.True(world.WaitUntil(() => State == TournamentStateEnum.ENDING, 40));
+            var clock = GameWorld.Get<ClockController>("GameSystems");
+            var start = GameWorld.Field<ClockTimestamp>(tournament, "startTime");
+            Assert.True(world.WaitUntil(() =>
+            {
+                Assert.True(State == TournamentStateEnum.ONGOING || clock.getDiffInMinutes(start) > 60);
+                return State == TournamentStateEnum.ENDING;
+            }, 40));
             int[] daily = contestants.Select(c => c.dailyPoints).ToArray();
             ChooseHostOption(world.WalkTo(4, -5), 2);
             Assert.Equal(TournamentStateEnum.IDLE, State);
