@@ -316,11 +316,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (var co in coroutines.Where(c => ReferenceEquals(c.owner, owner))) co.done = true;
-        }
-
         static void StopCoroutines(GameObject go)
         {
             foreach (var co in coroutines.Where(c => ReferenceEquals(c.owner.gameObject, go))) co.done = true;

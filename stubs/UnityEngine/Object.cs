@@ -177,8 +177,6 @@ namespace UnityEngine
                 Engine.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled => isEnabled && gameObject != null && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -186,7 +184,6 @@ namespace UnityEngine
         internal bool awakened, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
     }
 
@@ -275,8 +272,6 @@ namespace UnityEngine
                 if (t == other) return true;
             return false;
         }
-
-        public Transform Find(string childName) => children.FirstOrDefault(c => c.name == childName);
     }
 
     public class RectTransform : Transform

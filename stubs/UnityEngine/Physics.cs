@@ -199,7 +199,6 @@ namespace UnityEngine
     {
         public GameObject gameObject => collider.gameObject;
         public Collider collider { get; internal set; }
-        public Vector3 moveDirection { get; internal set; }
     }
 
     /// <summary>Moves by the given step, stopping on solid colliders, standing on what is below.</summary>
@@ -251,7 +250,7 @@ namespace UnityEngine
             }
             foreach (Collider s in hits)
             {
-                var hit = new ControllerColliderHit { collider = s, moveDirection = motion.normalized };
+                var hit = new ControllerColliderHit { collider = s };
                 foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>()) Engine.Call(mb, "OnControllerColliderHit", hit);
             }
         }
