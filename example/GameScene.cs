@@ -210,7 +210,7 @@ namespace Example
             var cameraPosition = Obj("CameraPosition", rigObject.transform).transform;
             rigObject.AddComponent<CameraMovement>()
                 .Set("rotationPower", 3f).Set("rotationLerp", 0.5f).Set("rotationPowerMouse", 0.2f).Set("rotationLerpMouse", 0.5f)
-                .Set("maxRotationY", 340f).Set("minRotationY", 40f).Set("rotationPowerBlend", 0.5f)
+                .Set("maxRotationY", 281f).Set("minRotationY", 40f).Set("rotationPowerBlend", 0.5f)
                 .Set("playerController", playerController).Set("virtualCamera", walkingCamera.GetComponent<CinemachineVirtualCamera>())
                 .Set("brainCamera", brain).Set("minPowerScale", 0.2f).Set("cameraLookPoint", cameraLookPoint).Set("cameraPosition", cameraPosition)
                 .Set("maxCameraMovement", 2f).Set("dialogCameraHeight", 1f).Set("cameraTransitionSpeed", 3f).Set("cameraFollowSpeed", 5f)

@@ -56,12 +56,8 @@ namespace Tests
         {
             using var world = new GameWorld().NewGame();
             Transform follow = GameWorld.Object("CameraFollow").transform;
-            world.Do("press <Gamepad>/rightStick 0 1", "wait 2");
-            float pitch = follow.localEulerAngles.x;
-            Assert.True(pitch <= 40.01f || pitch >= 339.99f, $"pitch {pitch}");
-            world.Do("press <Gamepad>/rightStick 0 -1", "wait 2", "release <Gamepad>/rightStick");
-            pitch = follow.localEulerAngles.x;
-            Assert.True(pitch <= 40.01f || pitch >= 339.99f, $"pitch {pitch}");
+            world.Do("press <Gamepad>/rightStick 0 1", "wait 2", "release <Gamepad>/rightStick");
+            Assert.InRange(follow.localEulerAngles.x, 39.9f, 40.01f);
 
             float yaw = follow.eulerAngles.y;
             world.Do("press <Mouse>/delta 5 0", "wait 0.2");
@@ -76,6 +72,14 @@ namespace Tests
             float walkingHeight = look.y;
             world.WalkTo(8, -2).Press("<Gamepad>/buttonSouth").Do("wait 2");
             Assert.True(GameWorld.Object("CameraLookPoint").transform.position.y > walkingHeight + 0.5f);
+            world.ConfirmDialog().ConfirmDialog().Do("wait 2");
+
+            float lookHeight = GameWorld.Object("CameraLookPoint").transform.position.y;
+            world.Do("press <Gamepad>/rightStick 0 -1", "wait 3", "release <Gamepad>/rightStick");
+            float top = follow.localEulerAngles.x;
+            Assert.True(top >= 280.99f, $"pitch {top}");
+            Assert.True(GameWorld.Field<bool>(GameWorld.Get<CameraMovement>("CameraRig"), "cameraIsOnOffset"));
+            Assert.True(GameWorld.Object("CameraLookPoint").transform.position.y > lookHeight + 0.5f);
         }
 
         [Fact]
