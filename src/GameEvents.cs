@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System;
+using System.Reflection;
 using UnityEngine;
 
 
@@ -13,14 +14,39 @@ public class GameEvents : MonoBehaviour
     public static GameEvents cur;
 
     /// <summary>
-    /// Read-only view of cur. Nothing here clears it, so a destroyed instance stays referenced
-    /// after a scene unload.
+    /// Read-only view of cur. Once a frame it first drops the handlers of objects that a scene
+    /// load destroyed, so they stop answering events.
     /// </summary>
     public static GameEvents Cur
     {
         get
         {
+            if (cur != null && cur.handlersCheckedFrame != Time.frameCount)
+                cur.DropDestroyedHandlers();
             return cur;
+        }
+    }
+
+    private int handlersCheckedFrame;
+
+    private void DropDestroyedHandlers()
+    {
+        handlersCheckedFrame = Time.frameCount;
+        foreach (FieldInfo field in typeof(GameEvents).GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic))
+        {
+            if (!(field.GetValue(this) is Delegate handlers))
+                continue;
+            Delegate[] list = handlers.GetInvocationList();
+            Delegate kept = null;
+            for (int i = 0; i < list.Length; i++)
+            {
+                // A lambda that captures nothing has no object behind it: each scene's copy of its
+                // script adds the same delegate again, and only the newest stays.
+                bool destroyed = list[i].Target is UnityEngine.Object owner && owner == null;
+                if (!destroyed && Array.IndexOf(list, list[i], i + 1) < 0)
+                    kept = Delegate.Combine(kept, list[i]);
+            }
+            field.SetValue(this, kept);
         }
     }
 
@@ -42,8 +68,7 @@ public class GameEvents : MonoBehaviour
 
     public delegate void MessageDialogCallback(string message, Vector3? dialogOffset, DialogType dialogType);
     /// <summary>
-    /// Static, so handlers survive scene reloads; subscribers must remove themselves or they keep
-    /// firing on destroyed objects.
+    /// Static, so handlers survive scene reloads; Cur drops those of destroyed objects.
     /// </summary>
     public static event System.Action onFishingTutorialStart;
     public static void OnFishingTutorialStart()

@@ -99,6 +99,22 @@ namespace Tests
         }
 
         [Fact]
+        public void TheSecondGameOfARunCatchesAFishAndContinueAppliesTheSaveOnce()
+        {
+            using var world = new GameWorld().NewGame();
+            world.WalkTo(8, -2).Press("<Gamepad>/buttonSouth").ConfirmDialog().ConfirmDialog()
+                .Press("<Gamepad>/buttonSouth").ConfirmDialog().ConfirmDialog();
+            world.Press("<Keyboard>/escape").Do("click SaveButton", "click MainMenuButton", "wait 2", "click NewGameButton", "wait 2");
+            var inventory = GameWorld.Get<FishInventory>("GameSystems");
+            world.WalkTo(0, 2).CatchFish();
+            Assert.Single(inventory.FishItens);
+
+            world.Press("<Keyboard>/escape").Do("click MainMenuButton", "wait 2", "click ContinueButton", "wait 2");
+            Assert.Single(GameWorld.Get<MissionController>("GameSystems").ActiveMissions);
+            Assert.DoesNotContain("Error:", world.Output.ToString());
+        }
+
+        [Fact]
         public void PauseIsRefusedDuringADialog()
         {
             using var world = new GameWorld().NewGame();
