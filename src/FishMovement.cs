@@ -42,7 +42,7 @@ public class FishMovement : MonoBehaviour
         curDelayBuildUp = 0;
         GameEvents.Cur.onFishingStateChanged += (FishingState newState, FishProperties c) =>
         {
-            if (newState == FishingState.Fishing) curCatchingStage = 0;
+            if (newState == FishingState.Throw) curCatchingStage = 0;
 
         };
 
@@ -188,7 +188,6 @@ public class FishMovement : MonoBehaviour
             time =  Random.Range(fishProperties.minSwimRate, fishProperties.maxSwimRate);
             break;
             case CatchingStateEnum.CanPull:
-            // Throws if curCatchingStage is outside catchingStages_1.
             time = fishProperties.catchingStages_1[curCatchingStage].speed;
             break;
         }

@@ -5,7 +5,6 @@ public enum FishingState
     Throw,
     ThrowReady,
     Baiting,
-    Fishing,
     Catchable,
     Catching,
     FinishAnimation,

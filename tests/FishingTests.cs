@@ -105,6 +105,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AFishWithFewerStagesHooksCleanlyAfterALargerOneWasLanded()
+        {
+            using var world = new GameWorld().NewGame();
+            while (Inventory.FishItens.Count == 0 || Inventory.FishItens.Values.Last().prop.propName != "Golden Carp") world.CatchFish();
+            FishProperties fish;
+            do
+            {
+                world.Cast();
+                Assert.True(world.WaitUntil(() => Fishing.FishingState == FishingState.Catchable));
+                fish = GameWorld.Field<FishProperties>(Fishing, "fishProperties");
+                Assert.True(world.WaitUntil(() => fish.catchingStages_1.Length < 3 || Fishing.FishingState == FishingState.Idle));
+            } while (Fishing.FishingState == FishingState.Idle);
+            world.Press("<Gamepad>/buttonSouth");
+            Assert.Equal(FishingState.Catching, Fishing.FishingState);
+            Assert.Equal(1f, GameWorld.Get<Manager>("Music").currentIntensity);
+        }
+
+        [Fact]
         public void AMistimedPressOrFleeingLosesAStageAndAtStageZeroTheFish()
         {
             using var world = new GameWorld().NewGame();
