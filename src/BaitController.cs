@@ -89,6 +89,7 @@ public class BaitController : MonoBehaviour
     private void LoadedBaits()
     {
         GameEvents.Cur.OnBaitsLoaded(baits);
+        GameEvents.Cur.OnBaitChanged(curBait);
     }
 
     public void AddBait(BaitProperties baitProperties, int qnt = 1)

@@ -34,13 +34,8 @@ public class BaitDisplayController : MonoBehaviour
         };
     }
 
-    /// <summary>
-    /// Clearing the prefab means a new onBaitChanged is needed before the next throw shows a bait
-    /// again.
-    /// </summary>
     private void DeleteModel()
     {
         Destroy(currentModel);
-        baitPrefab = null;
     }
 }

@@ -39,6 +39,22 @@ namespace Tests
         }
 
         [Fact]
+        public void EveryChargeShowsTheCurrentBaitsModel()
+        {
+            using var world = new GameWorld().NewGame();
+            var display = GameWorld.Get<BaitDisplayController>("BaitHolder");
+            for (int cast = 0; cast < 2; cast++)
+            {
+                world.Do("press <Gamepad>/rightTrigger", "wait 0.3");
+                var model = GameWorld.Field<GameObject>(display, "currentModel");
+                Assert.True(model != null && model.name == "WormModel(Clone)", $"cast {cast + 1}");
+                world.Do("release <Gamepad>/rightTrigger");
+                Assert.True(world.WaitUntil(() => Fishing.FishingState == FishingState.Catchable));
+                Assert.True(world.WaitUntil(() => Fishing.FishingState == FishingState.Idle));
+            }
+        }
+
+        [Fact]
         public void ACastWithNoBaitLeftIsRefused()
         {
             using var world = new GameWorld().NewGame();
