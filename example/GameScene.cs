@@ -102,7 +102,7 @@ namespace Example
             Transform reactionsPoint = Obj("ReactionsTrackingPoint", model, new Vector3(0, 2.2f, 0)).transform;
             var lantern = Obj("FishingLantern", model, new Vector3(0.3f, 1.2f, 0.3f));
             lantern.AddComponent<Light>().intensity = 0;
-            lantern.AddComponent<FishingManagedLight>().targetIntencity = 1.5f;
+            lantern.AddComponent<FishingManagedLight>().Set("targetIntencity", 1.5f).Set("alwaysUpdate", true);
 
             // Rod, rig and bucket
             Transform rod = Obj("FishingRod", model, new Vector3(0.3f, 1f, 0.2f)).transform;

@@ -36,25 +36,28 @@ public class LightController : MonoBehaviour
 
     private void Update()
     {
+        bool processAll = canProcess;
+        canProcess = false;
         foreach(ManagedLight managedLight in lights)
         {
-            // Once canProcess is false the loop stops at the first light that is not alwaysUpdate,
-            // so the lights after it are skipped that frame too.
-            if(!canProcess && !managedLight.alwaysUpdate)
+            // Once every light has reached its level, only the alwaysUpdate lights are followed
+            // until the next time change.
+            if(!processAll && !managedLight.alwaysUpdate)
             {
-                break;
+                continue;
             }
 
             float newIntencity = lightIntencityTarget * managedLight.targetIntencity;
             managedLight.lightObject.intensity = Mathf.Lerp(managedLight.lightObject.intensity, newIntencity, Time.deltaTime * speed);
 
-            // Lerp by deltaTime only approaches the target, so within 0.1 it snaps, and then stops
-            // the non-alwaysUpdate lights until the next time change.
+            // Lerp by deltaTime only approaches the target, so within 0.1 it snaps.
             if(Mathf.Abs(managedLight.lightObject.intensity - newIntencity) < 0.1f)
             {
                 managedLight.lightObject.intensity = newIntencity;
-
-                canProcess = false;
+            }
+            else
+            {
+                canProcess = true;
             }
         }
     }

@@ -43,6 +43,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AfterACastByDayTheLampComesUpAtNightAndTheLanternFollowsFishing()
+        {
+            using var world = new GameWorld().NewGame();
+            var lantern = GameWorld.Get<Light>("FishingLantern");
+            world.Cast();
+            Assert.True(world.WaitUntil(() => GameWorld.Fishing.FishingState == FishingState.Catchable));
+            Assert.True(world.WaitUntil(() => GameWorld.Fishing.FishingState == FishingState.Idle));
+            Weather.dayPercentage = 0.745f;
+            world.Do("wait 10");
+            Assert.Equal(2f, GameWorld.Get<Light>("DockLamp").intensity);
+            Assert.Equal(0f, lantern.intensity);
+
+            world.Cast();
+            Assert.True(world.WaitUntil(() => lantern.intensity == 1.5f, 5));
+            Assert.True(world.WaitUntil(() => GameWorld.Fishing.FishingState == FishingState.Idle));
+            Assert.True(world.WaitUntil(() => lantern.intensity == 0f, 5));
+        }
+
+        [Fact]
         public void ATutorialMissRestartsItAtStart()
         {
             using var world = new GameWorld().NewGame();
