@@ -43,6 +43,7 @@ public class BranchContainer : MonoBehaviour
                 // worldPositionStays false keeps the prefab's local layout under the container.
                 instance.transform.SetParent(branchDialogContainer.transform, false);
                 branchUIItem = instance.GetComponentInChildren<BranchUIItem>();
+                pool.Add(branchUIItem);
             }
             
             // foreach gives each iteration its own dialogBranch, so every button reports its own
@@ -54,7 +55,6 @@ public class BranchContainer : MonoBehaviour
                 f1 = branchUIItem;
             }
             
-            pool.Add(branchUIItem);
             poolCount++;
         }
         

@@ -14,6 +14,7 @@ public class BranchUIItem : MonoBehaviour
     public void SetupBranch(DialogBranch dialogBranch, UnityAction action)
     {
         text.text = dialogBranch.description;
+        button.onClick.RemoveAllListeners();
         button.onClick.AddListener(action);
     }
 

@@ -56,6 +56,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AfterOneNpcsBranchAnotherNpcsOptionPlaysItsOwnStageAndCallback()
+        {
+            using var world = new GameWorld().NewGame();
+            world.WalkTo(-8, -2).Press("<Gamepad>/buttonSouth").SkipTyping().Do("click Option#1", "wait 0.1").ConfirmDialog();
+            world.WalkTo(4, -5).Press("<Gamepad>/buttonSouth").SkipTyping().Do("click Option#1", "wait 0.1").SkipTyping();
+            Assert.Contains("text DialogText: The tournament starts now. Good luck!", world.Screen());
+            world.Do("click ConfirmButton", "wait 0.1");
+            Assert.Equal(TournamentStateEnum.ONGOING, GameWorld.Field<TournamentStateEnum>(GameWorld.Get<TournamentController>("GameSystems"), "tournamentState"));
+            Assert.Equal(2, GameWorld.Field<System.Collections.Generic.List<BranchUIItem>>(GameWorld.Get<BranchContainer>("Branches"), "pool").Count);
+        }
+
+        [Fact]
         public void AConfirmedStageEndRunsItsCallbackWithGameEventsSelected()
         {
             using var world = new GameWorld().NewGame();
