@@ -46,8 +46,8 @@ public class MissionController : MonoBehaviour
             });
         };
 
-        // Each removed item is detached from the first matching item of each active mission, and
-        // that mission is reactivated, which drops a CanBeCompleted state back.
+        // Each removed item is detached from each active mission that holds it, and that mission
+        // is reactivated, which drops a CanBeCompleted state back.
         GameEvents.Cur.onInventoryItensRemoved += (InventoryTypeEnum inventoryType, List<InventoryItem> removedItens) =>
         {
             removedItens.ForEach((InventoryItem removedItem) =>
@@ -56,7 +56,7 @@ public class MissionController : MonoBehaviour
                 {
                     foreach (MissionItem item in mission.RequiredItens.Values)
                     {
-                        if (item.MissionItemPropertie.fishType == removedItem.prop)
+                        if (item.MissionItemPropertie.fishType == removedItem.prop && item.Contains(removedItem.inventoryId))
                         {
                             mission.RemoveInventoryId(removedItem.inventoryId);
                             mission.Activate();

@@ -118,14 +118,23 @@ namespace Tests
             Assert.Equal(1, Stage("MissionGiver"));
 
             world.WalkTo(0, 1).WalkTo(0, 2);
-            while (mission.MissionState == MissionState.Active) world.CatchFish();
             var inventory = GameWorld.Get<FishInventory>("GameSystems");
+            int OtherTrout() => inventory.FishItens.Values.FirstOrDefault(f => f.prop == asked.fishType && !mission.InventoryIds.Contains(f.inventoryId))?.inventoryId ?? -1;
+            while (mission.MissionState == MissionState.Active) world.CatchFish();
             foreach (FishInventoryItem fish in inventory.FishItens.Values.Cast<FishInventoryItem>())
                 Assert.Equal(fish.prop == asked.fishType && fish.curSize >= asked.minSize, mission.InventoryIds.Contains(fish.inventoryId));
+            while (OtherTrout() < 0) world.CatchFish();
 
-            world.WalkTo(-8, -2).Press("<Gamepad>/buttonSouth").SkipTyping().Do("click Option#1", "wait 0.1").ConfirmDialog();
-            int slot = inventory.FishItens.Keys.ToList().IndexOf(mission.InventoryIds.Single()) + 1;
-            world.Do($"click InventorySlot(Clone)#{slot}", "click ConfirmStoreButton").SkipTyping().Do("click YesButton", "wait 0.1");
+            void Sell(int id)
+            {
+                world.WalkTo(-8, -2).Press("<Gamepad>/buttonSouth").SkipTyping().Do("click Option#1", "wait 0.1").ConfirmDialog();
+                int slot = inventory.FishItens.Keys.ToList().IndexOf(id) + 1;
+                world.Do($"click InventorySlot(Clone)#{slot}", "click ConfirmStoreButton").SkipTyping().Do("click YesButton", "wait 0.1");
+                Assert.False(inventory.FishItens.ContainsKey(id));
+            }
+            Sell(OtherTrout());
+            Assert.Equal(MissionState.CanBeCompleted, mission.MissionState);
+            Sell(mission.InventoryIds.Single());
             Assert.Empty(mission.InventoryIds);
             Assert.Equal(MissionState.Active, mission.MissionState);
         }
