@@ -30,7 +30,7 @@ public class FishSwimMovement : MonoBehaviour
     void OnDrawGizmos()
     {
         Gizmos.color = Color.black;
-        Gizmos.DrawLine(transform.position, transform.position + Quaternion.Euler(0, targetAngle, 0) * transform.forward);
+        Gizmos.DrawLine(transform.position, transform.position + Quaternion.Euler(0, targetAngle, 0) * Vector3.forward);
     }
 
     private void Update()
@@ -41,7 +41,7 @@ public class FishSwimMovement : MonoBehaviour
         {
             // Probes 0.4 units along the intended heading. A wall there flips the target by 180
             // degrees and keeps the old interval.
-            if(Physics.Raycast(transform.position, Quaternion.Euler(0, targetAngle, 0) * transform.forward, 0.4f, wallLayerMask))
+            if(Physics.Raycast(transform.position, Quaternion.Euler(0, targetAngle, 0) * Vector3.forward, 0.4f, wallLayerMask))
             {
                 targetAngle += 180;
                 directionChangeBuildUp = 0;

@@ -1,4 +1,5 @@
 using System.Linq;
+using Example;
 using UnityEngine;
 using UnityEngine.InputSystem.UI;
 using Xunit;
@@ -140,6 +141,23 @@ namespace Tests
 
             world.WalkTo(8, -2).Press("<Gamepad>/buttonSouth").SkipTyping().Press("<Keyboard>/enter").SkipTyping().Press("<Keyboard>/enter");
             Assert.Equal(1, GameWorld.Get<DialogCharacter>("MissionGiver").CurDialogStage);
+        }
+
+        [Fact]
+        public void APondFishHeadingIntoAWallTurnsBack()
+        {
+            using var world = new GameWorld().NewGame();
+            Transform fish = GameWorld.Object("PondFish1").transform;
+            fish.position = new Vector3(29.7f, fish.position.y, 20);
+            fish.rotation = Quaternion.Euler(0, 90, 0);
+            fish.GetComponent<FishSwimMovement>().Set("targetAngle", 90f).Set("angle", 90f).Set("nextDirectionRate", 0f);
+            float wallTime = 0;
+            for (int i = 0; i < 200 && wallTime < 5; i++)
+            {
+                world.Do("wait 0.1");
+                wallTime = fish.position.x > 29.3f ? wallTime + 0.1f : 0;
+            }
+            Assert.True(wallTime < 5, $"{fish.position}");
         }
 
         [Fact]
