@@ -333,12 +333,13 @@ namespace Example
             fishTab.gameObject.AddComponent<InventoryTabNavigationItem>().Set("button", fishTab).Set("inventoryTabNavigation", tabNavigation);
             baitTab.gameObject.AddComponent<InventoryTabNavigationItem>().Set("button", baitTab).Set("inventoryTabNavigation", tabNavigation);
             GameObject list = UI("ItemList", inventoryPanel.transform);
-            ((RectTransform)list.transform).sizeDelta = new Vector2(400, 600);
+            ((RectTransform)list.transform).sizeDelta = new Vector2(400, 300);
             GameObject items = UI("Items", list.transform);
             ((RectTransform)items.transform).sizeDelta = new Vector2(400, 1200);
+            items.AddComponent<VerticalLayoutGroup>();
             var scroll = list.AddComponent<ScrollRect>();
             scroll.content = (RectTransform)items.transform;
-            list.AddComponent<InventoryItemContainer>().Set("rectTransform", (RectTransform)items.transform).Set("scrollRect", scroll).Set("scrollSpeed", 1f);
+            list.AddComponent<InventoryItemContainer>().Set("rectTransform", (RectTransform)items.transform).Set("scrollRect", scroll).Set("scrollSpeed", 10f);
             GameObject description = UI("Description", inventoryPanel.transform);
             var descriptionController = description.AddComponent<InventoryDescriptionController>()
                 .Set("nameText", Text("ItemName", description.transform)).Set("descText", Text("ItemDescription", description.transform))

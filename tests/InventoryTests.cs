@@ -42,6 +42,30 @@ namespace Tests
         }
 
         [Fact]
+        public void SelectingDownTheListScrollsToTheSelectionAndTheFirstScrollsBackUp()
+        {
+            using var world = new GameWorld().NewGame().WalkTo(0, 2);
+            for (int i = 0; i < 5; i++) world.CatchFish();
+            world.Press("<Keyboard>/i");
+            var scroll = GameWorld.Get<ScrollRect>("ItemList");
+            var view = (RectTransform)scroll.transform;
+            bool InView(GameObject slot) =>
+                Mathf.Abs(slot.transform.position.y - view.position.y) + ((RectTransform)slot.transform).rect.height / 2 <= view.rect.height / 2 + 1;
+
+            for (int i = 0; i < 4; i++) world.Press("<Gamepad>/dpad 0 -1");
+            world.Do("wait 2");
+            var slots = Engine.GameObjects.Where(g => g.name == "InventorySlot(Clone)" && g.activeInHierarchy).ToList();
+            GameObject selected = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+            Assert.Same(slots[4], selected);
+            Assert.True(scroll.verticalNormalizedPosition < 1);
+            Assert.True(InView(selected), $"{selected.transform.position} {scroll.verticalNormalizedPosition}");
+
+            world.Do("select InventorySlot(Clone)#1", "wait 2");
+            Assert.Equal(1f, scroll.verticalNormalizedPosition, 2);
+            Assert.True(InView(slots[0]));
+        }
+
+        [Fact]
         public void ClickingABaitMakesItTheCurrentBait()
         {
             using var world = new GameWorld().NewGame();

@@ -1,6 +1,6 @@
 // Stand-in for the engine's UI (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events):
-// selectables and buttons with click events, images, scroll views, sliders, the event system's
-// selection with its OnSelect messages, and UnityEvent.
+// selectables and buttons with click events, images, scroll views, a vertical layout group, sliders,
+// the event system's selection with its OnSelect messages, and UnityEvent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -163,9 +163,40 @@ namespace UnityEngine.UI
         public float fillAmount = 1f;
     }
 
-    public class ScrollRect : Behaviour
+    /// <summary>Shows its content through its own rect: 1 puts the content's top at the top, 0 its bottom at the bottom.</summary>
+    public class ScrollRect : MonoBehaviour
     {
         public RectTransform content;
-        public float verticalNormalizedPosition = 1f;
+        float normalizedPosition = 1f;
+
+        public float verticalNormalizedPosition
+        {
+            get => normalizedPosition;
+            set => normalizedPosition = Mathf.Clamp(value, 0, 1);
+        }
+
+        private void LateUpdate()
+        {
+            float view = ((RectTransform)transform).sizeDelta.y, height = content.sizeDelta.y;
+            float y = view / 2 - height / 2 + (1 - normalizedPosition) * Math.Max(0, height - view);
+            content.localPosition = new Vector3(content.localPosition.x, y, content.localPosition.z);
+        }
+    }
+
+    /// <summary>Places its active children one under another from its top, and sizes itself to them as a content size fitter would.</summary>
+    public class VerticalLayoutGroup : MonoBehaviour
+    {
+        private void LateUpdate()
+        {
+            var children = transform.children.Where(c => c.gameObject.activeSelf).OfType<RectTransform>().ToList();
+            var rect = (RectTransform)transform;
+            rect.sizeDelta = new Vector2(rect.sizeDelta.x, children.Sum(c => c.sizeDelta.y));
+            float top = rect.sizeDelta.y / 2;
+            foreach (RectTransform child in children)
+            {
+                child.localPosition = new Vector3(child.localPosition.x, top - child.sizeDelta.y / 2, child.localPosition.z);
+                top -= child.sizeDelta.y;
+            }
+        }
     }
 }
