@@ -78,8 +78,8 @@ public class BaitController : MonoBehaviour
             BaitProperties prop = baitPropertyList.Find((q) => { return q.propId == baitItem.Key; });
             if(prop == null)
             {
-                // Stops at the first unknown id, so the remaining saved entries are not applied.
-                return;
+                // An unknown id is skipped; the remaining saved entries are still applied.
+                continue;
             }
 
             baits[prop] = (int) baitItem.Value;

@@ -107,9 +107,9 @@ public class FishInventory : MonoBehaviour
 
                 if(baitItens.ContainsKey(bait.propId))
                 {
-                    // A bait id already present ends the whole handler, so baits later in the
-                    // dictionary are not loaded either.
-                    return;
+                    // A bait id already present is skipped; baits later in the dictionary are
+                    // still loaded.
+                    continue;
                 }
 
                 baitItens.Add(bait.propId, newItem);

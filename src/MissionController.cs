@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -137,6 +138,8 @@ public class MissionController : MonoBehaviour
     {
         Mission mission = GetMission(characterProperties, curMission);
         mission.Complete();
+        // A completed mission is no longer active, so later catches and removals leave it alone.
+        activeMissions.Remove(mission);
         // Sends the mission's inventory ids with the reward so listeners can take those items and
         // give the reward.
         GameEvents.Cur.OnMissionCompleted(mission.InventoryIds, mission.MissionP.reward, mission.MissionP);
@@ -154,8 +157,9 @@ public class MissionController : MonoBehaviour
 
     public void CheckMissionCanBeCompleted(Mission mission, MissionItem missionItem)
     {
-        // Uses equality, so it only fires on the catch that reaches the exact quantity.
-        if (missionItem.CurQuantity == missionItem.MissionItemPropertie.quantity)
+        // Uses equality, so it only fires on the catch that reaches the exact quantity, and only
+        // once every other required item has its quantity too.
+        if (missionItem.CurQuantity == missionItem.MissionItemPropertie.quantity && mission.RequiredItens.Values.All(item => item.CurQuantity >= item.MissionItemPropertie.quantity))
         {
             mission.CanBeCompleted();
         }

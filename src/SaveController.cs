@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
@@ -30,7 +33,7 @@ public class SaveController : MonoBehaviour
     {
         BinaryFormatter formatter = new BinaryFormatter();
         string path = Application.persistentDataPath + "/player.save";
-        FileStream stream = new FileStream(path, FileMode.Create);
+        using FileStream stream = new FileStream(path, FileMode.Create);
 
         PlayerSaveData data = new PlayerSaveData(playerController.PlayerModel.position, inventory, missionController.ActiveMissions, dialogCharacters);
 
@@ -44,12 +47,52 @@ public class SaveController : MonoBehaviour
         if (File.Exists(path))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            FileStream stream = new FileStream(path, FileMode.Open);
+            formatter.Binder = new SaveDataBinder();
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             PlayerSaveData data = (PlayerSaveData)formatter.Deserialize(stream);
 
             GameEvents.Cur.OnPlayerDataLoaded(data);
             stream.Close();
         }
+    }
+}
+
+/// <summary>
+/// Lets the save file name only the save data's own types and the collections and values they
+/// hold; a file that names any other type stops the load before that type is built.
+/// </summary>
+public class SaveDataBinder : SerializationBinder
+{
+    private static readonly HashSet<Type> allowedTypes = new HashSet<Type>
+    {
+        typeof(PlayerSaveData), typeof(FishSaveData), typeof(DialogCharacterSaveData), typeof(MissionSaveData),
+        typeof(MissionItemSaveData), typeof(Vector3SaveData), typeof(MissionState),
+        typeof(int), typeof(float), typeof(bool), typeof(string),
+        typeof(Dictionary<,>), typeof(List<>), typeof(KeyValuePair<,>),
+        EqualityComparer<int>.Default.GetType().GetGenericTypeDefinition()
+    };
+
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+        Type type = Type.GetType(typeName + ", " + assemblyName);
+        if (type == null || !IsAllowed(type))
+        {
+            throw new SerializationException("The save file names a type that is not save data: " + typeName);
+        }
+        return type;
+    }
+
+    private static bool IsAllowed(Type type)
+    {
+        if (type.IsArray)
+        {
+            return IsAllowed(type.GetElementType());
+        }
+        if (type.IsGenericType && !type.IsGenericTypeDefinition)
+        {
+            return allowedTypes.Contains(type.GetGenericTypeDefinition()) && Array.TrueForAll(type.GetGenericArguments(), IsAllowed);
+        }
+        return allowedTypes.Contains(type);
     }
 }

@@ -96,11 +96,33 @@ namespace Tests
             Assert.Equal(MissionState.CanBeCompleted, missions.ActiveMissions[0].MissionState);
             Assert.Contains("Mission can be completed", world.Screen());
 
+            Mission mission = missions.ActiveMissions[0];
+            int missionFish = mission.InventoryIds.Single();
             world.WalkTo(8, -2).Press("<Gamepad>/buttonSouth").ConfirmDialog().ConfirmDialog();
-            Assert.Equal(MissionState.Completed, missions.ActiveMissions[0].MissionState);
+            Assert.Equal(MissionState.Completed, mission.MissionState);
+            Assert.Empty(missions.ActiveMissions);
             Assert.Equal(2, Stage("MissionGiver"));
             Assert.Contains("text Money: 50", world.Screen());
             Assert.Contains("Mission completed", world.Screen());
+
+            // Ids start again at 0 once the fish are sold; a later trout under the mission fish's id,
+            // sold in turn, leaves the completed mission as it is.
+            var inventory = GameWorld.Get<FishInventory>("GameSystems");
+            for (int i = 0; i < 20 && !(inventory.FishItens.TryGetValue(missionFish, out InventoryItem fish) && fish.prop.propName == "Trout"); i++)
+            {
+                if (inventory.FishItens.ContainsKey(missionFish)) SellAll(world, inventory);
+                world.WalkTo(0, 1).WalkTo(0, 2).CatchFish();
+            }
+            SellAll(world, inventory);
+            Assert.Equal(MissionState.Completed, mission.MissionState);
+        }
+
+        static void SellAll(GameWorld world, FishInventory inventory)
+        {
+            world.WalkTo(-8, -2).Press("<Gamepad>/buttonSouth").SkipTyping().Do("click Option#1", "wait 0.1").ConfirmDialog();
+            for (int slot = 1; slot <= inventory.FishItens.Count; slot++) world.Do($"click InventorySlot(Clone)#{slot}");
+            world.Do("click ConfirmStoreButton").SkipTyping().Do("click YesButton", "wait 0.1");
+            Assert.Empty(inventory.FishItens);
         }
 
         [Fact]

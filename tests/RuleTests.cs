@@ -24,6 +24,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AMissionCanBeCompletedOnlyOnceEveryRequiredItemIsFilled()
+        {
+            using var world = new GameWorld();
+            var fish = ScriptableObject.CreateInstance<FishProperties>();
+            var mission = new Mission(new MissionProperties { requiredItens = new[] {
+                new MissionItemProperties { propId = 1, fishType = fish, quantity = 1 },
+                new MissionItemProperties { propId = 2, fishType = fish, quantity = 1 } } });
+            var missions = new GameObject("Missions").AddComponent<MissionController>();
+            mission.AddInventoryId(0, mission.RequiredItens[1]);
+            missions.CheckMissionCanBeCompleted(mission, mission.RequiredItens[1]);
+            Assert.Equal(MissionState.Inactive, mission.MissionState);
+            mission.AddInventoryId(1, mission.RequiredItens[2]);
+            missions.CheckMissionCanBeCompleted(mission, mission.RequiredItens[2]);
+            Assert.Equal(MissionState.CanBeCompleted, mission.MissionState);
+        }
+
+        [Fact]
         public void ClockMinutesCountPmHoursFromNoon()
         {
             var clock = new GameObject("Clock").AddComponent<ClockController>();

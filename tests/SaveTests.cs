@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -41,10 +43,28 @@ namespace Tests
             Assert.Equal(MissionState.CanBeCompleted, Missions.ActiveMissions.Single().MissionState);
             Assert.Equal(missionFish, Missions.ActiveMissions[0].InventoryIds.Single());
 
+            Mission mission = Missions.ActiveMissions[0];
             second.WalkTo(8, -2).Press("<Gamepad>/buttonSouth").ConfirmDialog().ConfirmDialog();
-            Assert.Equal(MissionState.Completed, Missions.ActiveMissions[0].MissionState);
+            Assert.Equal(MissionState.Completed, mission.MissionState);
             Assert.False(Inventory.FishItens.ContainsKey(missionFish));
             Assert.Contains("text Money: 50", second.Screen());
+        }
+
+        [Fact]
+        public void ContinueAppliesTheSavedBaitCountsPastABaitTheGameNoLongerHas()
+        {
+            using var first = new GameWorld().NewGame();
+            first.Press("<Keyboard>/escape").Do("click SaveButton");
+            string path = Path.Combine(first.DataPath, "player.save");
+            PlayerSaveData data;
+            using (var stream = File.OpenRead(path)) data = (PlayerSaveData)new BinaryFormatter().Deserialize(stream);
+            // An older save: it lists a bait (id 99) that the game no longer has, before the shrimp.
+            data.baitItens = new Dictionary<int, float> { { 99, 4 }, { 10, 10000 }, { 11, 3 } };
+            using (var stream = File.Create(path)) new BinaryFormatter().Serialize(stream, data);
+
+            using var second = new GameWorld(first.DataPath);
+            second.Do("click ContinueButton", "wait 2");
+            Assert.Equal(3, Inventory.BaitItens[11].value);
         }
     }
 }
