@@ -27,19 +27,22 @@ public class ClockController : MonoBehaviour
         return new ClockTimestamp(cozyWeather.calendar.meridiemTime);
     }
 
+    /// <summary>
+    /// An end before the start is on the next day, so a span past midnight stays positive.
+    /// </summary>
     public int getDiffInMinutes(ClockTimestamp start, ClockTimestamp end)
     {
-        return end.getMinutes() - start.getMinutes();
+        return (end.getMinutes() - start.getMinutes() + 24 * 60) % (24 * 60);
     }
 
     /// <summary>
     /// Reads the cached cozyWeather, which only GetTimestamp assigns, so GetTimestamp must have
-    /// been called first.
+    /// been called first. A time before the start is on the next day.
     /// </summary>
     public int getDiffInMinutes(ClockTimestamp start)
     {
         int currentTime = getTimeInMinutes(cozyWeather.calendar.meridiemTime);
-        return currentTime - start.getMinutes();
+        return (currentTime - start.getMinutes() + 24 * 60) % (24 * 60);
     }
 
     public int getTimeInMinutes(MeridiemTime meridiemTime)

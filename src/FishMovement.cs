@@ -89,6 +89,10 @@ public class FishMovement : MonoBehaviour
         fishIsMoving = false;
     }
 
+    public void SetPlayerPulling(bool isPlayerPulling){
+        this.isPlayerPulling = isPlayerPulling;
+    }
+
     /// <summary>
     /// Turning the fish first also re-arms the super pull, so the next tug is the stronger feedback
     /// tug.

@@ -300,6 +300,8 @@ public class Fishing : MonoBehaviour
             increase = -1;
             fleaTimeBuildUp += Time.fixedDeltaTime;
         }
+        // Holding the stick on target pulls the line, which slows the fish's tugs.
+        fishMovement.SetPlayerPulling(increase == 1);
 
         // CanPull needs an exact 1, so this relies on HandleBuildUpLinear clamping at 1.
         MathUtils.HandleBuildUpLinear(fishProperties.catchingStages_1[curCatchingStage].speed, increase, ref catchBuildUp);
@@ -442,10 +444,10 @@ public class Fishing : MonoBehaviour
     /// </summary>
     private void StartFishing(float force, Vector3 direction)
     {
-        ChangeFishingState(FishingState.Throw);
-
         fishProperties = FishPool.cur.GetRandomFish();
         Debug.Log(fishProperties.propName);
+
+        ChangeFishingState(FishingState.Throw);
 
         transform.position = playerController.PlayerPositionWithoutY;
 

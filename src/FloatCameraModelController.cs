@@ -26,13 +26,13 @@ public class FloatCameraModelController : MonoBehaviour
                      // hidden after 0.2 s.
                      fishingFloatModelFollowTarget.SetTarget(playerController.PlayerModel.transform);
                      fishingFloatModelFollowTarget.SetOffset(Vector3.up * 5f);
-                     // This Invoke is never cancelled, so a Throw within 0.2 s is still followed
-                     // by the hide.
+                     // A Throw within 0.2 s cancels this Invoke, so the hide does not follow it.
                      Invoke(nameof(DisableObject), .2f);
                      break;
                  case FishingState.Throw:
                      // On Throw, the model is shown and follows floatCamera with no offset. Other
                      // states change nothing.
+                     CancelInvoke(nameof(DisableObject));
                      floatCamModel.SetActive(true);
                      fishingFloatModelFollowTarget.SetOffset(Vector3.zero);
                      fishingFloatModelFollowTarget.SetTarget(floatCamera.transform);

@@ -96,13 +96,13 @@ public class Movement3D : MonoBehaviour
         float diference, sum = 0f;
         Vector3 calculatedMovemnent = verticalRelativemovement;
         sum = Mathf.Abs(verticalRelativemovement.x) + Mathf.Abs(verticalRelativemovement.z);
-        // Each component is reduced by the excess over 1. For (1,0,1), magnitude 1.414 and excess
-        // 0.414 give (0.586,0,0.586), magnitude about 0.83.
+        // Each component is reduced by its share of the excess over 1, which brings the magnitude
+        // to 1. For (1,0,1), magnitude 1.414 and excess 0.414 give (0.707,0,0.707).
         if (verticalRelativemovement.magnitude > 1)
         {
             diference = verticalRelativemovement.magnitude - 1;
-            calculatedMovemnent.x = verticalRelativemovement.x - verticalRelativemovement.x * diference;
-            calculatedMovemnent.z = verticalRelativemovement.z - verticalRelativemovement.z * diference;
+            calculatedMovemnent.x = verticalRelativemovement.x - verticalRelativemovement.x * diference / verticalRelativemovement.magnitude;
+            calculatedMovemnent.z = verticalRelativemovement.z - verticalRelativemovement.z * diference / verticalRelativemovement.magnitude;
         }
         currentMovement.x = calculatedMovemnent.x;
         currentMovement.z = calculatedMovemnent.z;

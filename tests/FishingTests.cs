@@ -113,6 +113,8 @@ namespace Tests
             world.Do("press <Gamepad>/leftStick 0 -1");
             Assert.True(world.WaitUntil(() => Fishing.CatchBuildUp == 1f, 3));
             Assert.Equal(CatchingStateEnum.CanPull, GameWorld.Field<CatchingStateEnum>(Fishing, "catchingState"));
+            var fish = GameWorld.Field<FishProperties>(Fishing, "fishProperties");
+            Assert.Equal(fish.speed * fish.speedBeingPulled, GameWorld.Field<float>(GameWorld.Field<FishMovement>(Fishing, "fishMovement"), "speedToApply"));
             Assert.True(world.WaitUntil(() => Fishing.CatchRythmBuildUp > 0.85f, 3));
             world.Press("<Gamepad>/buttonSouth");
             Assert.Equal(1, Stage);
