@@ -42,7 +42,7 @@ namespace Example
             module.move = navigate;
             eventSystem.AddComponent<InputSystemController>()
                 .Set("inputActions", ScriptableObject.CreateInstance<InputActionAsset>())
-                .Set("inputReferenceWithMouseEnabled", submit).Set("inputReferenceWithMouseDisabled", submitPad)
+                .Set("inputReferenceWithMouseEnabled", submitPad).Set("inputReferenceWithMouseDisabled", submit)
                 .Set("inputUIModule", module);
 
             // Systems

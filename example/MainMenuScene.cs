@@ -16,7 +16,6 @@ namespace Example
         {
             GameObject managers = Obj("Managers");
             managers.AddComponent<DontDestroyOnLoad>();
-            managers.AddComponent<DestroyOnLoad>();
             managers.AddComponent<GameEvents>();
             GameObject loadingCanvas = UI("LoadingCanvas", managers.transform, null, false);
             Text("LoadingText", loadingCanvas.transform, "Loading...");
@@ -47,6 +46,8 @@ namespace Example
             GameObject ambience = Obj("Ambience");
             ambience.AddComponent<AudioSource>().clip = new AudioClip { name = "menu theme" };
             ambience.AddComponent<SingleInstance>();
+            // The menu theme goes as a game is loaded; the GAME scene's ambience then persists.
+            ambience.AddComponent<DestroyOnLoad>();
         }
     }
 }

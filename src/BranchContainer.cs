@@ -37,6 +37,7 @@ public class BranchContainer : MonoBehaviour
             if(pool.Count > poolCount)
             {
                 branchUIItem = pool[poolCount];
+                branchUIItem.gameObject.SetActive(true);
             } else
             {
                 GameObject instance = Instantiate(branchDialogItemPrefab);
@@ -56,6 +57,12 @@ public class BranchContainer : MonoBehaviour
             }
             
             poolCount++;
+        }
+
+        // Pooled items past this dialog's branches are hidden, so no earlier option shows.
+        for (int i = poolCount; i < pool.Count; i++)
+        {
+            pool[i].gameObject.SetActive(false);
         }
         
         // Selects the first option so keyboard or gamepad navigation starts on it.

@@ -6,7 +6,7 @@ public class DestroyOnLoad : MonoBehaviour
     {
         GameEvents.Cur.onTryToLoadScene += (loadSaveData, sceneEnum) =>
         {
-            Destroy(this);
+            Destroy(gameObject);
         };
     }
 }

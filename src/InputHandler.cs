@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.LowLevel;
 
 
 public class InputHandler : MonoBehaviour
@@ -10,16 +11,23 @@ public class InputHandler : MonoBehaviour
     {
         currentForce = 0;
         rumbleIsActive = false;
-        // Subscribes through Cur, so GameEvents must have woken first; this subscription is never
-        // removed.
+        // Subscribes through Cur, so GameEvents must have woken first; the hub drops it once this
+        // handler is destroyed.
         GameEvents.Cur.onAddRumble += AddRumble;
         // Runs for every input event from any device; mouse or keyboard devices report true, all
-        // others (gamepads) report false.
-        InputSystem.onEvent +=
+        // others (gamepads) report false. OnDestroy removes it.
+        onInputEvent =
         (eventPtr, device) =>
 
         GameEvents.Cur.OnMouseControllerUsed(string.Compare(device.description.deviceClass, "Mouse") == 0 || string.Compare(device.description.deviceClass, "Keyboard") == 0);
+        InputSystem.onEvent += onInputEvent;
 
+    }
+    System.Action<InputEventPtr, InputDevice> onInputEvent;
+
+    private void OnDestroy()
+    {
+        InputSystem.onEvent -= onInputEvent;
     }
     float currentForce;
     float stopRumbleBuildUp;

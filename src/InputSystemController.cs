@@ -25,15 +25,14 @@ public class InputSystemController : MonoBehaviour
         }
 
         GameEvents.Cur.onMouseStateChange += (bool canUseMouse) => {
-            // The mapping is crossed: when the mouse is disabled, the reference named with mouse
-            // enabled is used.
+            // Each mouse state uses the reference named for it.
             if (!canUseMouse)
             {
-                inputUIModule.submit = inputReferenceWithMouseEnabled;
+                inputUIModule.submit = inputReferenceWithMouseDisabled;
             }
             else
             {
-                inputUIModule.submit = inputReferenceWithMouseDisabled;
+                inputUIModule.submit = inputReferenceWithMouseEnabled;
             }
         };
     }

@@ -192,6 +192,9 @@ public class InventoryItemUI : MonoBehaviour, ISelectHandler
 
     void RemoveCount()
     {
+        // Nothing is taken back below zero, so the store hears only of units it was given.
+        if (curSelectCount == 0)
+            return;
         --curSelectCount;
         selectGroupCountText.text = curSelectCount.ToString();
         GameEvents.Cur.OnStoreItemRemove(inventoryItem.prop, 1);

@@ -63,7 +63,7 @@ public class NotificationController : MonoBehaviour
         // duration is over, which returns it to the pool.
         newNotification.GetComponent<NotificationItem>().SetContent(title, content, defaultNotificationDuration);
 
-        // This moves this controller's own object to the first sibling, not the new notification.
-        transform.gameObject.GetComponent<RectTransform>().SetAsFirstSibling();
+        // The shown notification moves to the first sibling, on top of the others.
+        newNotification.GetComponent<RectTransform>().SetAsFirstSibling();
     }
 }

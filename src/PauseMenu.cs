@@ -49,8 +49,8 @@ public class PauseMenu : MonoBehaviour
             // Settings are hidden so the menu opens on its main page, and Resume gets focus for
             // gamepad navigation.
             settingsCanvas.SetActive(false);
-            ResumeButton.Select();
             pauseMenuCanvas.SetActive(true);
+            ResumeButton.Select();
         }
     }
 

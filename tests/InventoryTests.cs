@@ -116,7 +116,8 @@ namespace Tests
             world.WalkTo(0, 2).CatchFish();
             OpenShop(world, 1).Do("click InventorySlot(Clone)#1", "click ConfirmStoreButton").SkipTyping().Do("click YesButton", "wait 0.1");
             int money = Money;
-            OpenShop(world, 2).Do("select InventorySlot(Clone)#2");
+            OpenShop(world, 2).Do("select InventorySlot(Clone)#2", "click Remove");
+            Assert.Equal("0", GameWorld.Get<TMPro.TMP_Text>("TotalPrice").text);
             int affordable = money / 20;
             for (int i = 0; i <= affordable; i++) world.Do("click Add");
             world.Do("click ConfirmStoreButton", "wait 0.5");

@@ -45,10 +45,12 @@ namespace Tests
         {
             using var world = new GameWorld();
             GameObject managers = GameWorld.Object("Managers");
-            GameObject ambience = GameWorld.Object("Ambience");
-            Assert.NotNull(managers.GetComponent<DestroyOnLoad>());
+            GameObject menuTheme = GameWorld.Object("Ambience");
             world.Do("click NewGameButton", "wait 2");
-            Assert.Null(managers.GetComponent<DestroyOnLoad>());
+            // The menu theme's DestroyOnLoad takes it away on the load request; the game's ambience persists.
+            GameObject ambience = Engine.GameObjects.Single(g => g.name == "Ambience");
+            Assert.NotSame(menuTheme, ambience);
+            Assert.Equal("waves", ambience.GetComponent<AudioSource>().clip.name);
             world.Press("<Keyboard>/escape").Do("click MainMenuButton", "wait 2");
 
             Assert.Same(managers, Engine.GameObjects.Single(g => g.name == "Managers"));
@@ -106,7 +108,11 @@ namespace Tests
                 .Press("<Gamepad>/buttonSouth").ConfirmDialog().ConfirmDialog();
             world.Press("<Keyboard>/escape").Do("click SaveButton", "click MainMenuButton", "wait 2", "click NewGameButton", "wait 2");
             var inventory = GameWorld.Get<FishInventory>("GameSystems");
-            world.WalkTo(0, 2).CatchFish();
+            int forwarded = 0;
+            GameEvents.Cur.onMouseControllerUsed += used => forwarded++;
+            world.Do("press <Keyboard>/h");
+            Assert.Equal(1, forwarded);
+            world.Do("release <Keyboard>/h").WalkTo(0, 2).CatchFish();
             Assert.Single(inventory.FishItens);
 
             world.Press("<Keyboard>/escape").Do("click MainMenuButton", "wait 2", "click ContinueButton", "wait 2");

@@ -1,6 +1,7 @@
 using System.Linq;
 using Example;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.UI;
 using Xunit;
 
@@ -133,10 +134,13 @@ namespace Tests
         {
             using var world = new GameWorld().NewGame();
             var module = GameWorld.Get<InputSystemUIInputModule>("EventSystem");
+            var controller = GameWorld.Get<InputSystemController>("EventSystem");
             world.Press("<Keyboard>/i");
             Assert.Equal("UI/SubmitPad", module.submit.name);
+            Assert.Same(GameWorld.Field<InputActionReference>(controller, "inputReferenceWithMouseEnabled"), module.submit);
             world.Press("<Keyboard>/i");
             Assert.Equal("UI/Submit", module.submit.name);
+            Assert.Same(GameWorld.Field<InputActionReference>(controller, "inputReferenceWithMouseDisabled"), module.submit);
             Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
 
             world.WalkTo(8, -2).Press("<Gamepad>/buttonSouth").SkipTyping().Press("<Keyboard>/enter").SkipTyping().Press("<Keyboard>/enter");
