@@ -107,8 +107,10 @@ public class FishInventory : MonoBehaviour
 
                 if(baitItens.ContainsKey(bait.propId))
                 {
-                    // A bait id already present is skipped; baits later in the dictionary are
+                    // A bait id already present takes the announced count, as when the save's
+                    // counts follow the first announcement; baits later in the dictionary are
                     // still loaded.
+                    baitItens[bait.propId].value = baits[bait];
                     continue;
                 }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
+using Example;
 using UnityEngine;
 using Xunit;
 
@@ -63,7 +64,9 @@ namespace Tests
             using (var stream = File.Create(path)) new BinaryFormatter().Serialize(stream, data);
 
             using var second = new GameWorld(first.DataPath);
-            second.Do("click ContinueButton", "wait 2");
+            // A loading screen that outlasts the baits' first announcement, one second after the load.
+            GameWorld.Get<SceneLoader>("Managers").Set("timeOut", 1f);
+            second.Do("click ContinueButton", "wait 3");
             Assert.Equal(3, Inventory.BaitItens[11].value);
         }
     }
