@@ -47,14 +47,14 @@ public class ClockController : MonoBehaviour
 
     public int getTimeInMinutes(MeridiemTime meridiemTime)
     {
-        return meridiemTime.minutes + getTimeInHours(meridiemTime);
+        return meridiemTime.minutes + getHoursInMinutes(meridiemTime);
     }
 
     /// <summary>
     /// Returns the hour part in minutes, with PM hours shifted by 12: 3 PM gives (3 + 12) * 60 =
     /// 900.
     /// </summary>
-    public int getTimeInHours(MeridiemTime meridiemTime)
+    public int getHoursInMinutes(MeridiemTime meridiemTime)
     {
         if (meridiemTime.meridiem == MeridiemTime.Meridiem.PM)
         {

@@ -68,12 +68,11 @@ public class FishCaughtMotion : MonoBehaviour
         
         float target_Distance = Vector3.Distance(projectile.position, targetPositionEnd);
         
-        // Range formula d = v²·sin(2θ)/g solved for v², with curLeapSpeed used as gravity; this is
-        // v², so its root is taken below.
-        float projectile_Velocity = target_Distance / (Mathf.Sin(2 * firingAngle * Mathf.Deg2Rad) / curLeapSpeed);
+        // Range formula d = v²·sin(2θ)/g solved for v², with curLeapSpeed used as gravity.
+        float squaredVelocity = target_Distance / (Mathf.Sin(2 * firingAngle * Mathf.Deg2Rad) / curLeapSpeed);
         
-        float Vx = Mathf.Sqrt(projectile_Velocity) * Mathf.Cos(firingAngle * Mathf.Deg2Rad);
-        float Vy = Mathf.Sqrt(projectile_Velocity) * Mathf.Sin(firingAngle * Mathf.Deg2Rad);
+        float Vx = Mathf.Sqrt(squaredVelocity) * Mathf.Cos(firingAngle * Mathf.Deg2Rad);
+        float Vy = Mathf.Sqrt(squaredVelocity) * Mathf.Sin(firingAngle * Mathf.Deg2Rad);
 
         // Horizontal distance over horizontal speed gives the time to reach the target.
         float flightDuration = target_Distance / Vx;

@@ -176,9 +176,9 @@ public class FishInventoryUI : MonoBehaviour
         // Grows the pool to at least the list length so every item gets a slot.
         if (emptyInventoryItens.Count < itemList.Length)
         {
-            var countEmptyName = itemList.Length - emptyInventoryItens.Count;
+            var missingSlotCount = itemList.Length - emptyInventoryItens.Count;
 
-            for (int i = 0; i < countEmptyName; i++)
+            for (int i = 0; i < missingSlotCount; i++)
             {
                 CreateUIItem();
             }

@@ -63,12 +63,12 @@ public class FishPool : MonoBehaviour
 
     }
 
-    public FishProperties FindFishById(int inventoryId){
+    public FishProperties FindFishById(int propId){
         FishPoolItem fpi = fishes.Find(q => {
 
-            Debug.Log(q.fishProperties.propId + " " + inventoryId);
+            Debug.Log(q.fishProperties.propId + " " + propId);
 
-            return q.fishProperties.propId == inventoryId;
+            return q.fishProperties.propId == propId;
         });
 
         FishProperties fishtoreturn = null;

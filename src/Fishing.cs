@@ -108,7 +108,7 @@ public class Fishing : MonoBehaviour
             ChangeFishingState(FishingState.Finish);
         };
         // Fires for every dialog; only the message shown in Finish ends the session.
-        GameEvents.Cur.onDialogEnd += (CharacterProperties q, bool c, bool dialogType) => {
+        GameEvents.Cur.onDialogEnd += (CharacterProperties q, bool c, bool missionCompleted) => {
             if(fishingState == FishingState.Finish) {
                 if (gotFish) {
                     GameEvents.Cur.OnFishingEnd(fishProperties);

@@ -841,14 +841,11 @@ public class GameEvents : MonoBehaviour
      * Tournament
      */
 
-    public delegate void TournamentStateChanged(TournamentStateEnum time);
+    public delegate void TournamentStateChanged(TournamentStateEnum tournamentState);
     public event TournamentStateChanged onTournamentStateChanged;
-    /// <summary>
-    /// The parameter is named time but carries the tournament state.
-    /// </summary>
-    public void OnTournamentStateChanged(TournamentStateEnum time)
+    public void OnTournamentStateChanged(TournamentStateEnum tournamentState)
     {
-        onTournamentStateChanged?.Invoke(time);
+        onTournamentStateChanged?.Invoke(tournamentState);
     }
 
     /**

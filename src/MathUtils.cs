@@ -31,23 +31,23 @@ public class MathUtils
     /// Ping-pongs the build-up between 0 and 1, reversing direction when a bound is reached.
     /// Direction is a multiplier, so 0 never moves.
     /// </summary>
-    public static void HandleBuildUpCircular(float factor, ref int catchRythmDirection, ref float catchRythmBuildUp)
+    public static void HandleBuildUpCircular(float factor, ref int direction, ref float buildUp)
     {
-        catchRythmBuildUp = catchRythmBuildUp + (factor * Time.fixedDeltaTime * catchRythmDirection);
-        catchRythmBuildUp = Mathf.Clamp(catchRythmBuildUp, 0, 1);
+        buildUp = buildUp + (factor * Time.fixedDeltaTime * direction);
+        buildUp = Mathf.Clamp(buildUp, 0, 1);
 
-        if (catchRythmBuildUp == 1 || catchRythmBuildUp == 0)
+        if (buildUp == 1 || buildUp == 0)
         {
-            catchRythmDirection *= -1;
+            direction *= -1;
         }
     }
 
     /// <summary>
     /// Same step without reversal; the value stays at 0 or 1.
     /// </summary>
-    public static void HandleBuildUpLinear(float factor, int catchRythmDirection, ref float catchRythmBuildUp)
+    public static void HandleBuildUpLinear(float factor, int direction, ref float buildUp)
     {
-        catchRythmBuildUp = catchRythmBuildUp + (factor * Time.fixedDeltaTime * catchRythmDirection);
-        catchRythmBuildUp = Mathf.Clamp(catchRythmBuildUp, 0, 1);
+        buildUp = buildUp + (factor * Time.fixedDeltaTime * direction);
+        buildUp = Mathf.Clamp(buildUp, 0, 1);
     }
 }

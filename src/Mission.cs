@@ -59,14 +59,14 @@ public class Mission
     /// <summary>
     /// Removes one occurrence from the mission list and from every required item holding the id.
     /// </summary>
-    public void RemoveInventoryId(int newId)
+    public void RemoveInventoryId(int inventoryId)
     {
-        inventoryIds.Remove(newId);
-        foreach (MissionItem m_item in requiredItens.Values)
+        inventoryIds.Remove(inventoryId);
+        foreach (MissionItem item in requiredItens.Values)
         {
-            if (m_item.Contains(newId))
+            if (item.Contains(inventoryId))
             {
-                m_item.RemoveItem(newId);
+                item.RemoveItem(inventoryId);
             }
         }
     }

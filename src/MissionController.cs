@@ -100,8 +100,8 @@ public class MissionController : MonoBehaviour
         // throws for a requestFrom not in characters.
         foreach (CharacterProperties characterProperties in characters)
         {
-            List<Mission> missions = new List<Mission>();
-            missionDictionary.Add(characterProperties, missions);
+            List<Mission> characterMissions = new List<Mission>();
+            missionDictionary.Add(characterProperties, characterMissions);
 
             Debug.Log("Loaded character: " + characterProperties.characterName);
         }

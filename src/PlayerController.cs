@@ -39,11 +39,11 @@ public class PlayerController : MonoBehaviour
         }
     }
 
-    private Vector3 playerInputWithoutY;
+    private Vector3 playerPositionWithoutY;
     /// <summary>
-    /// Despite the name this is the player position with Y set to zero, refreshed each Update.
+    /// The player position with Y set to zero, refreshed each Update.
     /// </summary>
-    public Vector3 PlayerPositionWithoutY => playerInputWithoutY;
+    public Vector3 PlayerPositionWithoutY => playerPositionWithoutY;
 
     private Vector3 inputDirectionForward;
     private Vector3 inputDirectionForwardMouse;
@@ -249,13 +249,13 @@ public class PlayerController : MonoBehaviour
 
         // Must match the animator bool that starts true.
         curAnimation = "idle";
-        playerInputWithoutY = new Vector3(transform.position.x, 0, transform.position.z);
+        playerPositionWithoutY = new Vector3(transform.position.x, 0, transform.position.z);
     }
 
     private void Update()
     {
-        playerInputWithoutY.x = transform.position.x;
-        playerInputWithoutY.z = transform.position.z;
+        playerPositionWithoutY.x = transform.position.x;
+        playerPositionWithoutY.z = transform.position.z;
 
         // Input is read before HandleInput so direction and animation use this frame's value.
         currentInput = controls.Move.ReadValue<Vector2>();

@@ -174,11 +174,11 @@ public class StoreController : MonoBehaviour
             selectedItens.Add(key, increment);
     }
 
-    private void RemoveItemCount(int key, int increment)
+    private void RemoveItemCount(int key, int decrement)
     {
         if (selectedItens.ContainsKey(key))
         {
-            selectedItens[key] = selectedItens[key] - increment;
+            selectedItens[key] = selectedItens[key] - decrement;
             if (selectedItens[key] == 0)
                 selectedItens.Remove(key);
         }

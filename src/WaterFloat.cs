@@ -127,7 +127,7 @@ public class WaterFloat : MonoBehaviour
 
     private bool ApplyForceAtPoints()
     {
-        var forceApplied = true;
+        var allPointsAboveWater = true;
 
         foreach (var point in floatPoints)
         {
@@ -144,11 +144,11 @@ public class WaterFloat : MonoBehaviour
 
                 // Becomes false once any point is submerged, so the method returns true if at
                 // least one point is under water. With no points it returns false.
-                forceApplied = !isUnderWater && forceApplied;
+                allPointsAboveWater = !isUnderWater && allPointsAboveWater;
             }
         }
 
-        return !forceApplied;
+        return !allPointsAboveWater;
     }
 
     private void SwitchState(bool isUnderWater)
