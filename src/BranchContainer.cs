@@ -17,11 +17,11 @@ public class BranchContainer : MonoBehaviour
     /// <summary>
     /// Receives the chosen branch's stage index, preprocessing enum and fail stage index.
     /// </summary>
-    public delegate void Func(int q, DialogPreProcessingEnum dialogPreProcessingEnum, int failIndex);
+    public delegate void Func(int dialogStageIndex, DialogPreProcessingEnum dialogPreProcessingEnum, int failIndex);
 
-    public void SetupOptions(DialogBranch[] dialogBranches, Func f)
+    public void SetupOptions(DialogBranch[] dialogBranches, Func onBranchChosen)
     {
-        BranchUIItem f1 = null;
+        BranchUIItem firstItem = null;
         int poolCount = 0;
 
         if (pool == null)
@@ -49,11 +49,11 @@ public class BranchContainer : MonoBehaviour
             
             // foreach gives each iteration its own dialogBranch, so every button reports its own
             // branch.
-            branchUIItem.SetupBranch(dialogBranch, () => { f?.Invoke(dialogBranch.dialogStageIndex, dialogBranch.dialogPreProcessingEnum, dialogBranch.dialogStageFailIndex); });
+            branchUIItem.SetupBranch(dialogBranch, () => { onBranchChosen?.Invoke(dialogBranch.dialogStageIndex, dialogBranch.dialogPreProcessingEnum, dialogBranch.dialogStageFailIndex); });
 
-            if (f1 == null)
+            if (firstItem == null)
             {
-                f1 = branchUIItem;
+                firstItem = branchUIItem;
             }
             
             poolCount++;
@@ -66,6 +66,6 @@ public class BranchContainer : MonoBehaviour
         }
         
         // Selects the first option so keyboard or gamepad navigation starts on it.
-        f1.SetSelected();
+        firstItem.SetSelected();
     }
 }

@@ -131,7 +131,7 @@ public class CameraMovement : MonoBehaviour
         // localEulerAngles.x lies in 0..360, so looking up gives values near 360 rather than
         // negative ones.
         float curXRotation = followTransform.transform.localEulerAngles.x;
-        float propo = 0f;
+        float proportion = 0f;
         
         // In offset mode, vertical input feeds cameraOffsetBuildUp instead of pitch. Dropping
         // below 0 leaves offset mode.
@@ -156,22 +156,22 @@ public class CameraMovement : MonoBehaviour
         // Stop power influence on y rotation
         if (curXRotation >= 0f && curXRotation < 280f)
         {
-            propo = MathUtils.GetNormalizedProportion(curXRotation, 80, 0);
-            curRotationPower.x *= Mathf.Clamp(propo, minPowerScale, 1f);
+            proportion = MathUtils.GetNormalizedProportion(curXRotation, 80, 0);
+            curRotationPower.x *= Mathf.Clamp(proportion, minPowerScale, 1f);
         } else if (curXRotation > 280f)  {
             // Pitch between 280 and 282 arms offset mode. Exactly 280 matches neither branch, so
-            // propo stays 0.
+            // proportion stays 0.
             if (curXRotation < 282f)
             {
                 cameraIsOnOffset = true;
             }
             
-            propo = MathUtils.GetNormalizedProportion(curXRotation, 280, 359);
-            curRotationPower.x *= Mathf.Clamp(propo, minPowerScale, 1f);
+            proportion = MathUtils.GetNormalizedProportion(curXRotation, 280, 359);
+            curRotationPower.x *= Mathf.Clamp(proportion, minPowerScale, 1f);
         }
 
-        // Also true when propo stays 0, so vertical input is limited to ±50.
-        if (propo <= minPowerScale)
+        // Also true when proportion stays 0, so vertical input is limited to ±50.
+        if (proportion <= minPowerScale)
         {
             curLook.y = Mathf.Clamp(curLook.y, -50f, 50f);
         }
@@ -182,7 +182,7 @@ public class CameraMovement : MonoBehaviour
         // Positions still update when CanMoveCamera is false. Only rotation is skipped.
         CalculateCameraPositions();
 
-        Vector2 p = curRotationPower;
+        Vector2 power = curRotationPower;
 
         if(!playerController.CanMoveCamera())
         {
@@ -192,17 +192,17 @@ public class CameraMovement : MonoBehaviour
         // Apply a power scale if the brain is blending 
         if (brainCamera.IsBlending)
         {
-            p.x *= rotationPowerBlend;
-            p.y *= rotationPowerBlend;
+            power.x *= rotationPowerBlend;
+            power.y *= rotationPowerBlend;
         } 
 
         // rotation *= applies in local space: yaw first, then pitch about the turned right axis.
         followTransform.transform.rotation *=
-            Quaternion.AngleAxis(curLook.x * p.x,
+            Quaternion.AngleAxis(curLook.x * power.x,
                 Vector3.up);
         
         followTransform.transform.rotation *=
-            Quaternion.AngleAxis(curLook.y * p.y, 
+            Quaternion.AngleAxis(curLook.y * power.y, 
                 Vector3.right);
 
         Vector3 angles = followTransform.transform.localEulerAngles;
@@ -240,14 +240,14 @@ public class CameraMovement : MonoBehaviour
         }
 
 
-        Vector3 pos2 = CalculateCameraCenterPoint(pos);
+        Vector3 lookPointPosition = CalculateCameraCenterPoint(pos);
         // The camera position tracks the player's x and z exactly. Only height is smoothed.
-        Vector3 pos3 = CalculateCameraHalt(cameraPosition.position, cameraFollowSpeed, playerController.PlayerModel.position);
+        Vector3 followPosition = CalculateCameraHalt(cameraPosition.position, cameraFollowSpeed, playerController.PlayerModel.position);
         
-        pos2 = CalculateCameraHalt(cameraLookPoint.position, speed, pos2);
+        lookPointPosition = CalculateCameraHalt(cameraLookPoint.position, speed, lookPointPosition);
 
-        cameraLookPoint.position = pos2;
-        cameraPosition.position = pos3;
+        cameraLookPoint.position = lookPointPosition;
+        cameraPosition.position = followPosition;
     }
 
     private Vector3 CalculateCameraHalt(Vector3 position, float speedDelta, Vector3 haltTarget)

@@ -17,10 +17,10 @@ public class ClockController : MonoBehaviour
     {
         if (cozyWeather == null)
         {
-            var t = GameObject.FindObjectOfType<CozyWeather>();
-            if (t != null)
+            var foundWeather = GameObject.FindObjectOfType<CozyWeather>();
+            if (foundWeather != null)
             {
-                cozyWeather = t;
+                cozyWeather = foundWeather;
             }
         }
 

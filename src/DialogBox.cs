@@ -111,9 +111,9 @@ public class DialogBox : MonoBehaviour
                 // none, so a Branch item without a character shows an empty container.
                 if (curDialogBranches != null)
                 {
-                    branchContainer.SetupOptions(curDialogBranches, (q, dialogPreProcessingEnum, failIndex) =>
+                    branchContainer.SetupOptions(curDialogBranches, (dialogStageIndex, dialogPreProcessingEnum, failIndex) =>
                     {
-                        PlayerInput(true, q, failIndex, dialogPreProcessingEnum);
+                        PlayerInput(true, dialogStageIndex, failIndex, dialogPreProcessingEnum);
                     });
                 }
 

@@ -28,7 +28,7 @@ public class FishCaughtMotion : MonoBehaviour
     private void Start()
     {
         GameEvents.Cur.onResetState += () => lastFish?.SetActive(false);
-        GameEvents.Cur.onBucketCatchEnd += (q) => EndMovement(q);
+        GameEvents.Cur.onBucketCatchEnd += (fishCaught) => EndMovement(fishCaught);
     }
 
     public void MoveFish(FishProperties fishProperties, Vector3 endDirection, Vector3 endPos)

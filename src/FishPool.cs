@@ -64,7 +64,7 @@ public class FishPool : MonoBehaviour
     }
 
     public FishProperties FindFishById(int propId){
-        FishPoolItem fpi = fishes.Find(q => {
+        FishPoolItem poolItem = fishes.Find(q => {
 
             Debug.Log(q.fishProperties.propId + " " + propId);
 
@@ -72,8 +72,8 @@ public class FishPool : MonoBehaviour
         });
 
         FishProperties fishtoreturn = null;
-        if(fpi != null){
-            fishtoreturn = fpi.fishProperties;
+        if(poolItem != null){
+            fishtoreturn = poolItem.fishProperties;
         }
 
         return fishtoreturn;

@@ -339,17 +339,17 @@ public class Fishing : MonoBehaviour
         Vector3 direction = FishingFloat.transform.position - (playerController.PlayerModel.position + playerController.PlayerModel.forward);
         float angle = Vector3.SignedAngle(direction, playerController.PlayerModel.forward, Vector3.up);
 
-        bool check = false;
+        bool isToTheRight = false;
         // Between -5 and 5 degrees the result is false, so the camera side does not flicker when
         // the float is near straight ahead.
         if (angle > 5) {
-            check = false;
+            isToTheRight = false;
         } else if (angle < -5) {
-            check = true;
+            isToTheRight = true;
         }
 
-        cameraController.FishingCameraDirectionChange(check);
-        isFloatToRight = check;
+        cameraController.FishingCameraDirectionChange(isToTheRight);
+        isFloatToRight = isToTheRight;
     }
 
     private void HandleBuildUps()
@@ -408,17 +408,17 @@ public class Fishing : MonoBehaviour
     private void PullFish(Vector3 direction)
     {
         // The last stage lands the fish; earlier ones move on a stage and empty the catch meter.
-        bool control = curCatchingStage < fishProperties.catchingStages_1.Length - 1;
+        bool fishCanKeepMoving = curCatchingStage < fishProperties.catchingStages_1.Length - 1;
 
-        fishMovement.FishControlled(direction * pullSpeed, control);
+        fishMovement.FishControlled(direction * pullSpeed, fishCanKeepMoving);
 
         // Raised before the stage index moves on, so listeners get the stage that was just
         // cleared.
-        GameEvents.Cur.OnFishControlled(!control, curCatchingStage);
+        GameEvents.Cur.OnFishControlled(!fishCanKeepMoving, curCatchingStage);
 
         curCatchingStage++;
 
-        if (control) {
+        if (fishCanKeepMoving) {
             catchBuildUp = 0f;
         } else {
             curCatchingStage = 0;

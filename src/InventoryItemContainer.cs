@@ -104,7 +104,7 @@ public class InventoryItemContainer : MonoBehaviour
 
     float CalculateNextScrollPosition(RectTransform targetRect)
     {
-        float y = 0;
+        float scrollOffset = 0;
 
         if (targetRect == null) return 0;
 
@@ -119,14 +119,14 @@ public class InventoryItemContainer : MonoBehaviour
 
         if(upDif < 0)
         {
-            y = Mathf.Abs(upDif);
+            scrollOffset = Mathf.Abs(upDif);
         }
         else if(downDif < 0)
         {
-            y = downDif;
+            scrollOffset = downDif;
         }
 
 
-        return y;
+        return scrollOffset;
     }
 }

@@ -223,7 +223,7 @@ public class PlayerController : MonoBehaviour
 
         // The x of the input is cast to int, so only -1, 0 or 1 style values select a tab
         // direction.
-        inputHandler.GetPlayerInput().CharacterControls.OnTabChange.performed += (InputAction.CallbackContext q) => { Vector2 inputVector = q.ReadValue<Vector2>(); GameEvents.Cur.OnInventoryTabChange((int)inputVector.x); };
+        inputHandler.GetPlayerInput().CharacterControls.OnTabChange.performed += (InputAction.CallbackContext ctx) => { Vector2 inputVector = ctx.ReadValue<Vector2>(); GameEvents.Cur.OnInventoryTabChange((int)inputVector.x); };
         inputHandler.GetPlayerInput().CharacterControls.Interact.performed += (InputAction.CallbackContext q) => { if(playerState == PlayerState.Walking) { GameEvents.Cur.OnTryToStartDialog(); } };
         inputHandler.GetPlayerInput().CharacterControls.Run.performed += (InputAction.CallbackContext q) => 
         { 
