@@ -72,7 +72,7 @@ public class CableComponent : MonoBehaviour
         realEndPoint = endPoint;
         endPoint = restPosition; 
         
-        lastSegments = (float)segments;
+        lastSegments = segments;
         slack = slackBaiting;
         
         // Must run before InitLineRenderer, which sizes positionCount from segments.
@@ -141,7 +141,7 @@ public class CableComponent : MonoBehaviour
 
         // If both ends coincide, direction is zero and every particle starts at startPoint.
         Vector3 direction = (endPoint.position - startPoint.position).normalized;
-        float segmentLength = cableLength / (float)segments;
+        float segmentLength = cableLength / segments;
 
         // One particle per segment boundary, so segments + 1 in total.
         points = new CableParticle[segments + 1];
@@ -163,7 +163,7 @@ public class CableComponent : MonoBehaviour
     {
         // Lays the particles along startPoint.forward rather than toward endPoint.
         Vector3 direction = (startPoint.forward).normalized;
-        float segmentLength = cableLength / (float)segments;
+        float segmentLength = cableLength / segments;
 
         for (int i = 0; i <= segments; i++)
         {
@@ -240,7 +240,7 @@ public class CableComponent : MonoBehaviour
 
     private void SolveDistanceConstraint()
     {
-        float segmentLength = cableLength / (float)segments;
+        float segmentLength = cableLength / segments;
 
         // Pairs are solved in order from start to end. More solverIterations make the line
         // stiffer.

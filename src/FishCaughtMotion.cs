@@ -64,7 +64,7 @@ public class FishCaughtMotion : MonoBehaviour
     
     IEnumerator SimulateProjectile()
     {
-        projectile.position = startingPosition.position + new Vector3(0, 0, 0);
+        projectile.position = startingPosition.position;
         
         float target_Distance = Vector3.Distance(projectile.position, targetPositionEnd);
         

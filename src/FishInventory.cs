@@ -255,11 +255,10 @@ public class FishInventory : MonoBehaviour
     FishInventoryItem AddFish(FishProperties fishProp, bool isFromTournament = false)
     {
         var id = 0;
-        var lastId = this.lastId;
 
         // If the inventory is emptied and refilled, ids restart at 0, while lastId alone would
         // not.
-        if (fishItens.Count > 0) id = ++lastId;
+        if (fishItens.Count > 0) id = lastId + 1;
 
         FishInventoryItem fishInventoryItem = new FishInventoryItem(fishProp, id, fishProp.CurSize, isFromTournament);
         fishItens.Add(id, fishInventoryItem);
@@ -278,8 +277,7 @@ public class FishInventory : MonoBehaviour
 
         if (fishItens.Count > 0)
         {
-            var lastId = this.lastId;
-            id = ++lastId;
+            id = lastId + 1;
         }
 
         if(loadedId != 0)

@@ -91,8 +91,7 @@ public class FishPool : MonoBehaviour
     }
 
     public FishProperties GetRandomFish(){
-        FishProperties fp = GetRandom().fishProperties;
-        return fp;
+        return GetRandom().fishProperties;
     }
 
     public FishPoolItem GetRandomFishItem(){

@@ -58,7 +58,6 @@ public class HUDController : MonoBehaviour
     {
         var elapseTime = 0f;
         var curPosition = start;
-        var targetPos = target;
         isMoving = true;
 
         hudTop.gameObject.SetActive(true);
@@ -68,7 +67,7 @@ public class HUDController : MonoBehaviour
             // Steps by fixedDeltaTime because the loop waits on fixed updates; one pass takes
             // 1/speed seconds.
             elapseTime += Time.fixedDeltaTime * speed;
-            curPosition = Vector2.LerpUnclamped(start, targetPos, pacing.Evaluate(elapseTime));
+            curPosition = Vector2.LerpUnclamped(start, target, pacing.Evaluate(elapseTime));
             hudTop.anchoredPosition = curPosition;
             // The pass runs one step past 1, so the curve is evaluated slightly beyond its end
             // before stopping.

@@ -11,7 +11,6 @@ public class MissionItemSaveData
     /// </summary>
     public MissionItemSaveData(MissionItem requiredItem)
     {
-        inventoryIds = new List<int>();
         inventoryIds = requiredItem.InventoryIds;
         propId = requiredItem.MissionItemPropertie.propId;
     }

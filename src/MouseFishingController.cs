@@ -130,7 +130,7 @@ public class MouseFishingController : MonoBehaviour
         {
             // Example: radius 50, anchor (100,100), direction (1,0) gives (150,100), then each
             // axis is clamped to lie between the anchor and the real mouse.
-            Vector2 cursorPosition = radius * new Vector2(inputDirection.x, inputDirection.y) + mouseAnchorPosition;
+            Vector2 cursorPosition = radius * inputDirection + mouseAnchorPosition;
 
             cursorPosition.x = ClampMousePosition(cursorPosition.x, mousePosition.x, mouseAnchorPosition.x, inputDirection.x);
 

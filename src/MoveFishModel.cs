@@ -14,8 +14,7 @@ public class MoveFishModel : MonoBehaviour
     {
         // Multiplies the current scale, so calls compound. Calling with 0.5 twice leaves 0.25 of
         // the starting scale.
-        Vector3 newScaleSize = sizeScale * fishModel.transform.localScale;
-        fishModel.transform.localScale = newScaleSize;
+        fishModel.transform.localScale = sizeScale * fishModel.transform.localScale;
     }
 
     public void RotateFish(Vector3 newForward)
